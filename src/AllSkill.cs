@@ -1505,7 +1505,8 @@ public class AllSkill : MonoBehaviour
         if (UnityEngine.Random.Range(0, 100) > prob) return;
 
         if (Manager.instace.boss.bossID == "0") return;
-        long damage = (long)(long.Parse(Manager.instace.bossData[int.Parse(Manager.instace.boss.bossID) - 1].Split(',')[0]) * 0.01f);
+        // 1% of the previous boss's HP: boss N's row is bossData[N + 1], so the previous one is bossData[bossID].
+        long damage = (long)(long.Parse(Manager.instace.bossData[int.Parse(Manager.instace.boss.bossID)].Split(',')[0]) * 0.01f);
         Manager.instace.boss.Hp -= damage;
         soldierInfoItem.ShowSkillResult(Manager.instace.skillDes[skillID].skillName, damage);
     }

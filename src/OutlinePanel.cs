@@ -80,7 +80,7 @@ public class OutlinePanel : MonoBehaviour
         title.gameObject.SetActive(true);
         mark.enabled = false;
 
-        if (Manager.instace.languageType == Yomob.language.简体中文)
+        if (Manager.instace.languageType == Manager.LanguageType.Chinese)
         {
             titleText.fontSize = desText.fontSize = adsBtnText.fontSize = cancelBtnText.fontSize = 50;
         }

@@ -354,8 +354,8 @@ public class SoldierPanel : MonoBehaviour
         }
 
         // Each race pair maps to one crystal sprite index, in the same order as the currencies
-        // spent in OnAtkUpClick and OnAspdUpClick. Holy has no pair.
-        if (soldierInfoItem.soldier.race == Race.Cycle || soldierInfoItem.soldier.race == Race.Comb_0)
+        // spent in OnAtkUpClick and OnAspdUpClick. Human joins the first pair; Holy has no pair.
+        if (soldierInfoItem.soldier.race == Race.Human || soldierInfoItem.soldier.race == Race.Cycle || soldierInfoItem.soldier.race == Race.Comb_0)
         {
             atkCrystalImage.sprite = aspdCrystalImage.sprite = Manager.instace.crystalPanel.crystalSprite[0];
         }
@@ -442,7 +442,7 @@ public class SoldierPanel : MonoBehaviour
         }
       
 
-        if (soldierInfoItem.soldier.race == Race.Cycle || soldierInfoItem.soldier.race == Race.Comb_0)
+        if (soldierInfoItem.soldier.race == Race.Human || soldierInfoItem.soldier.race == Race.Cycle || soldierInfoItem.soldier.race == Race.Comb_0)
         {
             if (Manager.instace.crystalPanel.Power < upLvCrystal)
             {
@@ -568,7 +568,7 @@ public class SoldierPanel : MonoBehaviour
             }
         }
 
-        if (soldierInfoItem.soldier.race == Race.Cycle || soldierInfoItem.soldier.race == Race.Comb_0)
+        if (soldierInfoItem.soldier.race == Race.Human || soldierInfoItem.soldier.race == Race.Cycle || soldierInfoItem.soldier.race == Race.Comb_0)
         {
             if (Manager.instace.crystalPanel.Power < upLvCrystal)
             {

@@ -340,7 +340,7 @@ public class Manager : MonoBehaviour
             }
         }
     }
-    private void LoadData()
+    public void LoadData()
     {
         baseLanguage = null;
         string[] baseSkillDes;

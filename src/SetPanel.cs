@@ -177,7 +177,8 @@ public class SetPanel : MonoBehaviour
             eImage.SetNativeSize();
         }
 
-        // Called again to reload the labels in the newly chosen language.
+        // Reloads the language tables, then the labels in the newly chosen language.
+        Manager.instace.LoadData();
         OnEnable();
     }
 

@@ -621,6 +621,8 @@ public class SoldierInfoItem : MonoBehaviour
             this.soldier.atkLv = 1;
             PlayerPrefs.SetInt("soldier_" + id + "_atkLv", this.soldier.atkLv);
         }
+        // A third skill bought in an earlier session joins the skill list again.
+        if (skillIDList.Count == 2 && PlayerPrefs.GetInt("soldier_" + id + "_openSkill") > -1) skillIDList.Add(PlayerPrefs.GetInt("soldier_" + id + "_openSkill"));
 
         skill_0.skill.SkillName = Manager.instace.skillDes[skillIDList[0]].skillName;
         skill_0.skill.Des = Manager.instace.skillDes[skillIDList[0]].skillDes;

@@ -57,6 +57,7 @@ public class Transmigration : MonoBehaviour
         PlayerPrefs.SetInt("memory", memory);
         PlayerPrefs.SetString("language", language);
         PlayerPrefs.SetInt("rate", rate);
+        Manager.instace.bossData = Resources.Load("Data/boss_" + System.Math.Min(transmigration, 3), typeof(TextAsset)).ToString().Split(new char[] { '\n' });
         // Runs after the kept keys are rewritten, so the manager reloads from the reduced save.
         Manager.instace.DataSet();
     }

@@ -102,7 +102,7 @@ public class Turntable : MonoBehaviour
 
     private void Update()
     {
-        if (!run) return;
+        if (!run || speed == 0) return;
         rewardBg.Rotate(Vector3.back, speed * Time.deltaTime);
         speed -= 5;
         if (speed <= 0)

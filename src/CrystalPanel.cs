@@ -372,14 +372,14 @@ public class CrystalPanel : MonoBehaviour
     }
     public void GetInfo()
     {
-        // These lines assign the fields directly, so nothing is saved back and no text is
-        // refreshed. Each saved string must parse as a long, otherwise Int64.Parse throws.
-        power = Int64.Parse(PlayerPrefs.GetString("power"));
-        spirit = Int64.Parse(PlayerPrefs.GetString("spirit"));
-        reality = Int64.Parse(PlayerPrefs.GetString("reality"));
-        soul = Int64.Parse(PlayerPrefs.GetString("soul"));
-        time = Int64.Parse(PlayerPrefs.GetString("time"));
-        space = Int64.Parse(PlayerPrefs.GetString("space"));
+        // These lines go through the setters, so each total text shows the saved amount from the
+        // start. Each saved string must parse as a long, otherwise Int64.Parse throws.
+        Power = Int64.Parse(PlayerPrefs.GetString("power"));
+        Spirit = Int64.Parse(PlayerPrefs.GetString("spirit"));
+        Reality = Int64.Parse(PlayerPrefs.GetString("reality"));
+        Soul = Int64.Parse(PlayerPrefs.GetString("soul"));
+        _Time = Int64.Parse(PlayerPrefs.GetString("time"));
+        Space = Int64.Parse(PlayerPrefs.GetString("space"));
 
         // Levels are read into the fields directly. The setters would write them straight back to
         // PlayerPrefs.

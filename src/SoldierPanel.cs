@@ -435,10 +435,6 @@ public class SoldierPanel : MonoBehaviour
             {
                 Manager.instace.ScaleTween(atkPriceText.transform, 1.2f); return;
             }
-            else
-            {
-                Manager.instace.crystalPanel.Space -= upLvGold;
-            }
         }
       
 
@@ -451,8 +447,6 @@ public class SoldierPanel : MonoBehaviour
             }
             else
             {
-                Manager.instace.Gold -= upLvGold;
-
                 Manager.instace.crystalPanel.Power -= upLvCrystal;
             }
         }
@@ -465,8 +459,6 @@ public class SoldierPanel : MonoBehaviour
             }
             else
             {
-                Manager.instace.Gold -= upLvGold;
-
                 Manager.instace.crystalPanel.Spirit -= upLvCrystal;
             }
         }
@@ -478,8 +470,6 @@ public class SoldierPanel : MonoBehaviour
             }
             else
             {
-                Manager.instace.Gold -= upLvGold;
-
                 Manager.instace.crystalPanel.Reality -= upLvCrystal;
             }
 
@@ -492,8 +482,6 @@ public class SoldierPanel : MonoBehaviour
             }
             else
             {
-                Manager.instace.Gold -= upLvGold;
-
                 Manager.instace.crystalPanel.Soul -= upLvCrystal;
             }
 
@@ -506,8 +494,6 @@ public class SoldierPanel : MonoBehaviour
             }
             else
             {
-                Manager.instace.Gold -= upLvGold;
-
                 Manager.instace.crystalPanel._Time -= upLvCrystal;
             }
 
@@ -520,14 +506,21 @@ public class SoldierPanel : MonoBehaviour
             }
             else
             {
-                Manager.instace.Gold -= upLvGold;
-
                 Manager.instace.crystalPanel.Space -= upLvCrystal;
             }
         }
 
 
 
+        // 价格在两种检查都通过后才扣: 种族6及以上付空间水晶, 其余付金币
+        if ((int)soldierInfoItem.soldier.race < 6)
+        {
+            Manager.instace.Gold -= upLvGold;
+        }
+        else
+        {
+            Manager.instace.crystalPanel.Space -= upLvGold;
+        }
             // The level is saved at once under a per-soldier key, so the upgrade survives a
             // restart.
             soldierInfoItem.soldier.atkLv++;
@@ -562,10 +555,6 @@ public class SoldierPanel : MonoBehaviour
             {
                 Manager.instace.ScaleTween(aspdPriceText.transform, 1.2f); return;
             }
-            else
-            {
-                Manager.instace.crystalPanel.Space -= upLvGold;
-            }
         }
 
         if (soldierInfoItem.soldier.race == Race.Human || soldierInfoItem.soldier.race == Race.Cycle || soldierInfoItem.soldier.race == Race.Comb_0)
@@ -576,8 +565,6 @@ public class SoldierPanel : MonoBehaviour
             }
             else
             {
-                Manager.instace.Gold -= upLvGold;
-
                 Manager.instace.crystalPanel.Power -= upLvCrystal;
             }
         }
@@ -589,8 +576,6 @@ public class SoldierPanel : MonoBehaviour
             }
             else
             {
-                Manager.instace.Gold -= upLvGold;
-
                 Manager.instace.crystalPanel.Spirit -= upLvCrystal;
             }
         }
@@ -602,8 +587,6 @@ public class SoldierPanel : MonoBehaviour
             }
             else
             {
-                Manager.instace.Gold -= upLvGold;
-
                 Manager.instace.crystalPanel.Reality -= upLvCrystal;
             }
 
@@ -616,8 +599,6 @@ public class SoldierPanel : MonoBehaviour
             }
             else
             {
-                Manager.instace.Gold -= upLvGold;
-
                 Manager.instace.crystalPanel.Soul -= upLvCrystal;
             }
 
@@ -630,8 +611,6 @@ public class SoldierPanel : MonoBehaviour
             }
             else
             {
-                Manager.instace.Gold -= upLvGold;
-
                 Manager.instace.crystalPanel._Time -= upLvCrystal;
             }
 
@@ -644,13 +623,20 @@ public class SoldierPanel : MonoBehaviour
             }
             else
             {
-                Manager.instace.Gold -= upLvGold;
-
                 Manager.instace.crystalPanel.Space -= upLvCrystal;
             }
         }
 
 
+        // 价格在两种检查都通过后才扣: 种族6及以上付空间水晶, 其余付金币
+        if ((int)soldierInfoItem.soldier.race < 6)
+        {
+            Manager.instace.Gold -= upLvGold;
+        }
+        else
+        {
+            Manager.instace.crystalPanel.Space -= upLvGold;
+        }
         // The level is saved at once under a per-soldier key, so it persists like the attack
         // level.
         soldierInfoItem.soldier.aspdLv++;

@@ -53,8 +53,12 @@ public class EconomyTests : GameTest
         Assert.Equal(goldLeft, Text(Gold));
         Assert.Equal(nextGold, Text(Crystal + "upBar/goldExpendText"));
         Assert.Equal(nextCost, Text(Crystal + "upBar/goodsExpendText"));
-        Assert.Equal("0", Text(Crystal + "goodsTotal/" + payer + "Text"));
-        foreach (var c in Crystals) Assert.Equal(c == payer ? "0" : cost.ToString(), PlayerPrefs.GetString(c));
+        foreach (var c in Crystals)
+        {
+            // Totals that nothing changed still show the saved amounts.
+            Assert.Equal(c == payer ? "0" : cost.ToString(), Text(Crystal + "goodsTotal/" + c + "Text"));
+            Assert.Equal(c == payer ? "0" : cost.ToString(), PlayerPrefs.GetString(c));
+        }
         Assert.Equal(1, PlayerPrefs.GetInt(crystal + "_lv"));
     }
 

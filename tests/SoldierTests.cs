@@ -67,6 +67,18 @@ public class SoldierTests : GameTest
     }
 
     [Fact]
+    public void CrystalRaceUpgradePaysSpaceAndItsPairCrystalButNoGold()
+    {
+        // Soldier 34 is a Cycle: its price of 2 is paid in Space, its crystal price of 1 in Power.
+        StartWith(() => { PlayerPrefs.SetInt("soldier_34", 1); PlayerPrefs.SetString("space", "10"); PlayerPrefs.SetString("power", "1"); });
+        Click(Item + "#1");
+        Click(Atk + "/upBtn");
+        Assert.Equal((2, "0", "8", "0"), (PlayerPrefs.GetInt("soldier_34_atkLv"), Text(Gold), PlayerPrefs.GetString("space"), PlayerPrefs.GetString("power")));
+        Click(Aspd + "/upBtn");
+        Assert.Equal((1, "8"), (PlayerPrefs.GetInt("soldier_34_aspdLv"), PlayerPrefs.GetString("space")));
+    }
+
+    [Fact]
     public void AttackGainIsTheBandSlopeAtEveryLevel()
     {
         // Soldier 0: baseAtk 10, decays 0.8 and 0.6, so the bands of ten levels climb by 10, 8, 6 in turn.

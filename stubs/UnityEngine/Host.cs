@@ -349,7 +349,8 @@ namespace UnityEngine
         }
 
         // ---- one frame ----
-        internal static void Frame(Action tick)
+        // Scripts woken since the last frame start before input or Update reaches them.
+        internal static void StartPending()
         {
             int n = woken.Count;
             for (int i = 0; i < n; i++)
@@ -357,6 +358,12 @@ namespace UnityEngine
                 var mb = woken[i];
                 if (mb.live && !mb.destroyed && !mb.started) { mb.started = true; Call(mb, "Start"); }
             }
+        }
+
+        internal static void Frame(Action tick)
+        {
+            StartPending();
+            int n = woken.Count;
             for (int i = 0; i < n; i++)
             {
                 var mb = woken[i];
@@ -439,9 +446,11 @@ namespace UnityEngine
 
         public static string Click(string path)
         {
+            Engine.StartPending();
             var go = Find(path);
             if (go == null) return "no object at " + path;
             if (!go.activeInHierarchy) return path + " is not active";
+            if (!Shown(go.rt)) return path + " is not shown";
             var b = go.comps.OfType<Button>().FirstOrDefault();
             if (b == null || !b.enabled) return path + " has no button";
             if (!b.interactable) return path + " is not interactable";
@@ -450,14 +459,24 @@ namespace UnityEngine
             return "";
         }
 
+        // A target scaled to 0 on either screen axis, by itself or a parent, cannot be tapped.
+        static bool Shown(Transform t)
+        {
+            for (; t != null; t = t.parent)
+                if (t.localScale.x == 0 || t.localScale.y == 0) return false;
+            return true;
+        }
+
         public static string Press(string path) => Pointer(path, EventTriggerType.PointerDown);
         public static string Release(string path) => Pointer(path, EventTriggerType.PointerUp);
 
         static string Pointer(string path, EventTriggerType type)
         {
+            Engine.StartPending();
             var go = Find(path);
             if (go == null) return "no object at " + path;
             if (!go.activeInHierarchy) return path + " is not active";
+            if (!Shown(go.rt)) return path + " is not shown";
             var t = go.comps.OfType<EventTrigger>().FirstOrDefault();
             if (t == null || !t.enabled) return path + " has no event trigger";
             try { t.Fire(type, new PointerEventData()); } catch (Exception e) { Engine.Report("pointer " + path, e); }

@@ -446,11 +446,8 @@ namespace UnityEngine
 
         public static string Click(string path)
         {
-            Engine.StartPending();
-            var go = Find(path);
-            if (go == null) return "no object at " + path;
-            if (!go.activeInHierarchy) return path + " is not active";
-            if (!Shown(go.rt)) return path + " is not shown";
+            string why = Tappable(path, out var go);
+            if (why.Length > 0) return why;
             var b = go.comps.OfType<Button>().FirstOrDefault();
             if (b == null || !b.enabled) return path + " has no button";
             if (!b.interactable) return path + " is not interactable";
@@ -459,12 +456,18 @@ namespace UnityEngine
             return "";
         }
 
-        // A target scaled to 0 on either screen axis, by itself or a parent, cannot be tapped.
-        static bool Shown(Transform t)
+        // Why a tap cannot reach the object at path, or "" when it can. Scripts woken since the last
+        // frame start first; a target scaled to 0 on either screen axis, by itself or a parent, is
+        // not shown.
+        static string Tappable(string path, out GameObject go)
         {
-            for (; t != null; t = t.parent)
-                if (t.localScale.x == 0 || t.localScale.y == 0) return false;
-            return true;
+            Engine.StartPending();
+            go = Find(path);
+            if (go == null) return "no object at " + path;
+            if (!go.activeInHierarchy) return path + " is not active";
+            for (var t = go.rt as Transform; t != null; t = t.parent)
+                if (t.localScale.x == 0 || t.localScale.y == 0) return path + " is not shown";
+            return "";
         }
 
         public static string Press(string path) => Pointer(path, EventTriggerType.PointerDown);
@@ -472,11 +475,8 @@ namespace UnityEngine
 
         static string Pointer(string path, EventTriggerType type)
         {
-            Engine.StartPending();
-            var go = Find(path);
-            if (go == null) return "no object at " + path;
-            if (!go.activeInHierarchy) return path + " is not active";
-            if (!Shown(go.rt)) return path + " is not shown";
+            string why = Tappable(path, out var go);
+            if (why.Length > 0) return why;
             var t = go.comps.OfType<EventTrigger>().FirstOrDefault();
             if (t == null || !t.enabled) return path + " has no event trigger";
             try { t.Fire(type, new PointerEventData()); } catch (Exception e) { Engine.Report("pointer " + path, e); }

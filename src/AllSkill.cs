@@ -603,6 +603,7 @@ public class AllSkill : MonoBehaviour
     IEnumerator Rage()
     {
         int skillID = 21;
+        if (Manager.instace.skillDes[skillID].openLv > soldierInfoItem.soldier.lv) yield break;
         if (!soldierInfoItem.skillIDList.Contains(skillID)) yield break;
         if (RageRun) yield break;
 
@@ -1471,11 +1472,13 @@ public class AllSkill : MonoBehaviour
 
         StartCoroutine(SoldierRelive(keepTime, deathSoldier));
         soldierInfoItem.ShowSkillResult(Manager.instace.skillDes[skillID].skillName);
+
+        StartCoroutine(EvilScythe());
     }
 
     /// <summary>
     /// After 10 seconds the hero is re-enabled and gets temporary attack equal to five times its
-    /// panel attack. For example, 2,000 panel attack gives 10,000.
+    /// panel attack for another 10 seconds. For example, 2,000 panel attack gives 10,000.
     /// </summary>
     IEnumerator SoldierRelive(int keepTime, SoldierInfoItem deathSoldier)
     {
@@ -1483,6 +1486,7 @@ public class AllSkill : MonoBehaviour
         deathSoldier.enabled = true;
         long tempAtk = deathSoldier.PanelAtk * 5;
         deathSoldier.SkillTempAtk += tempAtk;
+        StartCoroutine(SoldierRecover(keepTime, deathSoldier, tempAtk));
     }
 
     IEnumerator SoldierRecover(int keepTime, SoldierInfoItem deathSoldier, long tempAtk)

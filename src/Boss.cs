@@ -172,11 +172,11 @@ public class Boss : MonoBehaviour
     {
         for (sbyte j = 0; j < resistanceRace.Count; j++)
         {
-            // With exactly six resistance entries, any race numbered 6 or higher is sent to index
-            // 6.
+            // With exactly six resistance entries, any race numbered 6 or higher is sent to the
+            // last index, 5.
             if ((int)race >= 6 && resistanceRace.Count == 6)//不管什麼種族都會扣
             {
-                return 6;
+                return 5;
             }
             if (race == resistanceRace[j])
             {
@@ -264,10 +264,11 @@ public class Boss : MonoBehaviour
         // HP is sampled every 60 seconds and the drop is taken as damage per minute.
         long noteHp = Hp;
         yield return new WaitForSeconds(60);
-        // If HP went up, a new boss came in during the minute; sampling stops and nothing is
-        // recorded.
+        // If HP went up, a new boss came in during the minute; nothing is recorded and sampling
+        // starts again.
         if (noteHp < Hp)
         {
+            StartCoroutine(DmagedMin());
             yield break;
         }
         damagedMin = noteHp - Hp;

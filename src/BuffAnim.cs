@@ -54,18 +54,19 @@ public class BuffAnim : MonoBehaviour
         curShowBuff.gameObject.SetActive(true);
         gameObject.SetActive(true);
 
-        // The inner callbacks read curShowBuff when they run, so a new PlayAnim starting before
-        // they finish redirects them to the newer icon.
-        curShowBuff.DOScale(1, 0.3f).SetEase(Ease.InOutQuad).onComplete = () =>
+        // The callbacks keep their own icon, so a new PlayAnim starting before they finish leaves
+        // them on it; the holder is hidden only by the newest icon.
+        Transform showBuff = curShowBuff;
+        showBuff.DOScale(1, 0.3f).SetEase(Ease.InOutQuad).onComplete = () =>
         {
-            curShowBuff.DOMove(endPos, 0.5f);
+            showBuff.DOMove(endPos, 0.5f);
             // Infinite yoyo rotation has to be killed by hand when the shrink ends, or it would
             // keep running.
-            var tweener = curShowBuff.DORotate(new Vector3(0, 0, 180), 0.15f).SetLoops(-1, LoopType.Yoyo);
-            curShowBuff.DOScale(0, 0.8f).onComplete = () =>
+            var tweener = showBuff.DORotate(new Vector3(0, 0, 180), 0.15f).SetLoops(-1, LoopType.Yoyo);
+            showBuff.DOScale(0, 0.8f).onComplete = () =>
             {
-                gameObject.SetActive(false);
-                curShowBuff.gameObject.SetActive(false);
+                if (showBuff == curShowBuff) gameObject.SetActive(false);
+                showBuff.gameObject.SetActive(false);
                 tweener.Kill();
             };
         };

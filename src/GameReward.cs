@@ -51,7 +51,9 @@ public class GameReward : MonoBehaviour
         rewardImage.SetNativeSize();
         rewardText.text = "x " + Manager.instace.NumShow(rewardCount.ToString());
         rewardBg.gameObject.SetActive(true);
-        // Restart from scale zero so the popup grows in every time it is shown.
+        // Restart from scale zero, killing a close still running, so the popup grows in every time
+        // it is shown.
+        rewardBg.DOKill();
         rewardBg.localScale = Vector3.zero;
         rewardBg.DOScale(1, 0.15f);
     }
@@ -67,7 +69,7 @@ public class GameReward : MonoBehaviour
         }
         else
         {
-            return produceRate * rewardTime;
+            return (long)produceRate * rewardTime;
         }
     }
 

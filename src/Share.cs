@@ -16,17 +16,24 @@ public class Share : MonoBehaviour
     public IEnumerator ShareContent()
     {
         // A relative file name is written under persistentDataPath, which is why the file is read
-        // back from there below.
-        ScreenCapture.CaptureScreenshot(Application.productName + ".png");
-        // The capture is written at the end of the frame, so the wait must come before the read.
-        yield return new WaitForEndOfFrame();
+        // back from there below. The last share's file is removed first, so only the new capture
+        // is read.
         string destination = Path.Combine(Application.persistentDataPath, Application.productName + ".png");
+        File.Delete(destination);
+        ScreenCapture.CaptureScreenshot(Application.productName + ".png");
+        // The capture is written at the end of the frame or later, so the read waits for the file.
+        yield return new WaitForEndOfFrame();
+        while (!File.Exists(destination))
+        {
+            yield return null;
+        }
         WWW www = new WWW("file://" + destination);
         while (!www.isDone)
         {
             yield return null;
         }
         Texture2D picture = www.texture;
+        www.Dispose();
 
         AndroidJavaObject javaObject = new AndroidJavaObject("android.util.Base64");
         // Round-trips the PNG through Base64 to get a Java byte array that BitmapFactory can

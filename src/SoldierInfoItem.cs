@@ -471,7 +471,7 @@ public class SoldierInfoItem : MonoBehaviour
             }
             if (Aspd - xxx < 0.2f)
             {
-                return 0.2f - Aspd + xxx;
+                return Aspd - 0.2f;
             }
             return xxx;
         }
@@ -849,7 +849,7 @@ public class SoldierInfoItem : MonoBehaviour
     public void Attacking(long atk)
     {
         //暴击
-        if (UnityEngine.Random.Range(0, 100) < CritProb)
+        if (UnityEngine.Random.Range(0, 100) < TotalCritProb)
         {
             atk = atk * 2;
         }

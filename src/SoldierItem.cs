@@ -19,7 +19,7 @@ public class SoldierItem : MonoBehaviour
     {
         // Child lookups and the click listener are wired only once, on the first call, so calling
         // SetInfo again to reuse the entry does not stack listeners.
-        if (bg == null)
+        if (btn == null)
         {
 
             bg = transform.Find("bg").GetComponent<Image>();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -42,6 +43,9 @@ public class BattleTests : GameTest
         Host.Wait(5.5f);
         Assert.Equal("950", Text("Canvas/bg/hpText"));
         Assert.Equal("50", Text("Canvas/topBar/gold/Text"));
+        Manager.instace.soldierInfoItemList[0].SkillTempCritProb = 100; // a skill's crit counts in battle: every hit doubles
+        Host.Wait(5);
+        Assert.Equal("850", Text("Canvas/bg/hpText"));
     }
 
     [Fact]
@@ -57,7 +61,7 @@ public class BattleTests : GameTest
     public void KillingABossGivesGiftPointsAndShowsTheNextBoss()
     {
         Start();
-        Restart(() => SetBoss(1, "5"));
+        Restart(() => { SetBoss(1, "5"); PlayerPrefs.SetString("soldier_0_atk", "100"); });
         Click("Canvas/bg");
         Assert.Equal("天赋点+7", Text("Canvas/bossDeathReward/giftText"));
         Assert.Equal(7, PlayerPrefs.GetInt("gift"));
@@ -69,6 +73,9 @@ public class BattleTests : GameTest
         Assert.False(Active("Canvas/bossDeathReward"));
         Click("Canvas/bossResistancePanel/confirmBtn");
         Assert.False(Active("Canvas/bossResistancePanel"));
+        // The minute that saw the new boss records nothing; the next one records its damage (59 hits of 110 fall in it).
+        Host.Wait(118);
+        Assert.Equal("6490", PlayerPrefs.GetString("damagedMin"));
         Restart();
         Assert.Equal("2", PlayerPrefs.GetString("boss"));
     }
@@ -190,6 +197,11 @@ public class BattleTests : GameTest
         boss.Damaged(1000, Race.Human);
         Assert.Equal("309,999,997,450", Text("Canvas/bg/hpText"));
         Assert.Equal("2,550", Text("Canvas/topBar/gold/Text"));
+        // A boss that resists all six races cuts a crystal race's damage by the last ratio.
+        boss.resistanceRace = new List<Race> { Race.Human, Race.Ogre, Race.Robot, Race.Ghost, Race.Ancient, Race.Holy };
+        boss.resistanceValue = new List<float> { 0, 0, 0, 0, 0, 0.5f };
+        boss.Damaged(1000, Race.Cycle);
+        Assert.Equal("309,999,996,950", Text("Canvas/bg/hpText"));
     }
 
     [Fact]

@@ -190,6 +190,22 @@ public class GemTests : GameTest
     }
 
     [Fact]
+    public void ASecondBoostWhileTheFirstFliesInLetsBothReachTheirSlots()
+    {
+        Start();
+        var buff = Host.Find("Canvas/buff").GetComponent<Buff>();
+        buff.SetBuffInfo(0, 60, Vector3.zero);
+        Host.Wait(0.5f);
+        buff.SetBuffInfo(1, 60, Vector3.zero);
+        Host.Wait(0.7f);
+        Assert.Equal((false, true), (Active("Canvas/buffAnim/atk"), Active("Canvas/buffAnim/aspd")));
+        Assert.Equal(Host.Find("Canvas/buff/atkImage").transform.position, Host.Find("Canvas/buffAnim/atk").transform.position);
+        Host.Wait(0.5f);
+        Assert.False(Active("Canvas/buffAnim"));
+        Assert.Equal(Host.Find("Canvas/buff/aspdImage").transform.position, Host.Find("Canvas/buffAnim/aspd").transform.position);
+    }
+
+    [Fact]
     public void BonusCreatureComesWithinAMinuteAndAHalfTalksAndPaysATokenWhenTapped()
     {
         Start();

@@ -157,6 +157,24 @@ public class SoldierTests : GameTest
     }
 
     [Fact]
+    public void DeathScytheStopsAHeroForTenSecondsThenBoostsItForTenEveryNinetySeconds()
+    {
+        // Skill 60 (open at level 45) as the only soldier's third skill: it is always the one picked.
+        StartWith(() => { PlayerPrefs.SetInt("soldier_0_openSkill", 60); PlayerPrefs.SetInt("soldier_0_atkLv", 45); });
+        var hero = Manager.instace.soldierInfoItemList[0];
+        for (int cycle = 0; cycle < 2; cycle++)
+        {
+            Host.Wait(cycle == 0 ? 90.1f : 70);
+            Assert.False(hero.enabled);
+            Host.Wait(10);
+            Assert.True(hero.enabled);
+            Assert.StartsWith("(+", Text(Item + "/gainAtkText")); // five times its panel attack
+            Host.Wait(10);
+            Assert.Equal("", Text(Item + "/gainAtkText"));
+        }
+    }
+
+    [Fact]
     public void BuyingASoldierPaysGoldAndAddsItToTheBattle()
     {
         StartWith(() => PlayerPrefs.SetString("gold", "1000"));

@@ -300,6 +300,7 @@ namespace UnityEngine
         {
             get { var (w, h) = Png.Size(bytes); return new Texture2D(w, h) { name = "" }; }
         }
+        public void Dispose() { }
     }
 
     // The phone's Java side: every call answers a neutral value and does nothing.

@@ -42,7 +42,7 @@ public class AllSkill : MonoBehaviour
     bool SoulCallingRun;
     bool CurtainOfNightRun;
     bool BigSacrificeRun;
-    bool PurficationRun;
+    bool PurificationRun;
     bool BigBoomRun;
     bool WishRun;
     bool TitanRun;
@@ -53,7 +53,7 @@ public class AllSkill : MonoBehaviour
     bool LovesPraiseRun;
     bool MeteorShowerRun;
     bool WriteAngleRun;
-    bool primaryGemsController;
+    bool powerControl;
     bool RescueRun;
     bool spiritMotivate;
     bool realityBefall;
@@ -88,7 +88,7 @@ public class AllSkill : MonoBehaviour
         StartCoroutine(SoulCalling());
         StartCoroutine(CurtainOfNight());
         StartCoroutine(BigSacrifice());
-        StartCoroutine(Purfication());
+        StartCoroutine(Purification());
         StartCoroutine(BigBoom());
         StartCoroutine(Titan());
         StartCoroutine(Summon());
@@ -493,16 +493,16 @@ public class AllSkill : MonoBehaviour
         isLimAspd = true;
 
         float time = 5f;
-        // The prior temporary speed is kept so Limaspd can put it back after 5 seconds.
+        // The prior temporary speed is kept so CancelLimAspd can put it back after 5 seconds.
         float aspd = soldierInfoItem.SkillTempAspd;
         soldierInfoItem.SkillTempAspd = soldierInfoItem.soldier.aspd - 0.2f;
 
-        StartCoroutine(Limaspd(time, aspd));
+        StartCoroutine(CancelLimAspd(time, aspd));
         soldierInfoItem.ShowSkillResult(Manager.instace.skillDes[skillID].skillName);
     }
 
     // 减速
-    IEnumerator Limaspd(float time, float aspd)
+    IEnumerator CancelLimAspd(float time, float aspd)
     {
         yield return new WaitForSeconds(time);
         soldierInfoItem.SkillTempAspd = aspd;
@@ -1274,14 +1274,14 @@ public class AllSkill : MonoBehaviour
     }
 
     // 隔离
-    IEnumerator Purfication()
+    IEnumerator Purification()
     {
         int skillID = 53;
         if (Manager.instace.skillDes[skillID].openLv > soldierInfoItem.soldier.lv) yield break;
         if (!soldierInfoItem.skillIDList.Contains(skillID)) yield break;
-        if (PurficationRun) yield break;
+        if (PurificationRun) yield break;
 
-        PurficationRun = true;
+        PurificationRun = true;
 
         float time = 90f;
         yield return new WaitForSeconds(time);
@@ -1289,7 +1289,7 @@ public class AllSkill : MonoBehaviour
         float keep = 10f;
         // The list is copied before it is cleared. Passing the original would hand the restore an
         // empty list.
-        StartCoroutine(_purfication(keep, Manager.instace.boss.bossID, new List<Race>(Manager.instace.boss.resistanceRace)));
+        StartCoroutine(CancelPurification(keep, Manager.instace.boss.bossID, new List<Race>(Manager.instace.boss.resistanceRace)));
         Manager.instace.boss.resistanceRace.Clear();
         soldierInfoItem.ShowSkillResult(Manager.instace.skillDes[skillID].skillName);
     }
@@ -1299,15 +1299,15 @@ public class AllSkill : MonoBehaviour
     /// still present, so a new boss never inherits the old list. The flag is cleared here, after
     /// the 10-second window, so the next 90-second cycle starts only once the restore has run.
     /// </summary>
-    IEnumerator _purfication(float keep, string bossID, List<Race> race)
+    IEnumerator CancelPurification(float keep, string bossID, List<Race> race)
     {
         yield return new WaitForSeconds(keep);
         if (Manager.instace.boss.bossID == bossID)
             Manager.instace.boss.resistanceRace = race;
 
-        PurficationRun = false;
+        PurificationRun = false;
 
-        StartCoroutine(Purfication());
+        StartCoroutine(Purification());
     }
 
     // 希望
@@ -1390,7 +1390,7 @@ public class AllSkill : MonoBehaviour
         yield return new WaitForSeconds(time);
         long result = (long)soldierInfoItem.PanelAtk * 2;
         soldierInfoItem.SkillTempAtk += (long)soldierInfoItem.PanelAtk * 2;
-        StartCoroutine(CancleTitan(keepTime, result));
+        StartCoroutine(CancelTitan(keepTime, result));
         soldierInfoItem.ShowSkillResult(Manager.instace.skillDes[skillID].skillName, result);
     }
 
@@ -1399,7 +1399,7 @@ public class AllSkill : MonoBehaviour
     /// panel attack, so later attack changes cannot leave a remainder. The next 60-second wait
     /// starts only after the 20-second buff ends.
     /// </summary>
-    IEnumerator CancleTitan(float keepTime, long result)
+    IEnumerator CancelTitan(float keepTime, long result)
     {
         yield return new WaitForSeconds(keepTime);
         soldierInfoItem.SkillTempAtk -= result;
@@ -1579,7 +1579,7 @@ public class AllSkill : MonoBehaviour
             tempSoldier.Add(Manager.instace.soldierInfoItemList[i]);
         }
         int keepTime = 10;
-        StartCoroutine(cordial(atkAdd, tempSoldier, keepTime));
+        StartCoroutine(CancelCordial(atkAdd, tempSoldier, keepTime));
         soldierInfoItem.ShowSkillResult(Manager.instace.skillDes[skillID].skillName);
     }
 
@@ -1587,7 +1587,7 @@ public class AllSkill : MonoBehaviour
     /// Removes the same atkAdd from the snapshot, then clears the flag and schedules the next
     /// 60-second cycle. The timer restarts only after the buff has ended.
     /// </summary>
-    IEnumerator cordial(int atkAdd, List<SoldierInfoItem> tempSoldier, int keepTime)
+    IEnumerator CancelCordial(int atkAdd, List<SoldierInfoItem> tempSoldier, int keepTime)
     {
         yield return new WaitForSeconds(keepTime);
         for (int i = 0; i < tempSoldier.Count; i++)
@@ -1620,15 +1620,15 @@ public class AllSkill : MonoBehaviour
             tempSoldier.Add(Manager.instace.soldierInfoItemList[i]);
         }
         int keepTime = 10;
-        StartCoroutine(Loverspraise(aspd, tempSoldier, keepTime));
+        StartCoroutine(CancelLovesPraise(aspd, tempSoldier, keepTime));
         soldierInfoItem.ShowSkillResult(Manager.instace.skillDes[skillID].skillName);
     }
 
     /// <summary>
-    /// Mirrors cordial: takes back the 0.2 temporary speed from the snapshot, then restarts the
+    /// Mirrors CancelCordial: takes back the 0.2 temporary speed from the snapshot, then restarts the
     /// 60-second loop.
     /// </summary>
-    IEnumerator Loverspraise(float aspd, List<SoldierInfoItem> tempSoldier, int keepTime)
+    IEnumerator CancelLovesPraise(float aspd, List<SoldierInfoItem> tempSoldier, int keepTime)
     {
         yield return new WaitForSeconds(keepTime);
         for (int i = 0; i < tempSoldier.Count; i++)
@@ -1741,14 +1741,14 @@ public class AllSkill : MonoBehaviour
         float gapTime = 60f;
         yield return new WaitForSeconds(gapTime);
         int keepTime = 5;
-        StartCoroutine(Meteorshower(0f, keepTime));
+        StartCoroutine(MeteorShowerHit(0f, keepTime));
         soldierInfoItem.ShowSkillResult(Manager.instace.skillDes[skillID].skillName);
     }
     /// <summary>
     /// One tick per second. The first tick fires immediately (time 0) and four more follow, so
     /// keepTime 5 gives 5 hits of Power + _Time. The loop is rescheduled only after the last tick.
     /// </summary>
-    IEnumerator Meteorshower(float time, int keepTime)
+    IEnumerator MeteorShowerHit(float time, int keepTime)
     {
         yield return new WaitForSeconds(time);
         long damage = Manager.instace.crystalPanel.Power + Manager.instace.crystalPanel._Time;
@@ -1758,7 +1758,7 @@ public class AllSkill : MonoBehaviour
         keepTime -= 1;
         if (keepTime > 0)
         {
-            StartCoroutine(Meteorshower(1f, keepTime));
+            StartCoroutine(MeteorShowerHit(1f, keepTime));
         }
         else if (keepTime == 0)
         {
@@ -1812,7 +1812,7 @@ public class AllSkill : MonoBehaviour
             return;
         if (!soldierInfoItem.skillIDList.Contains(skillID))
             return;
-        if (primaryGemsController) return;
+        if (powerControl) return;
 
         int prob = 10;
         if (UnityEngine.Random.Range(0, 100) > prob) return;
@@ -1834,16 +1834,16 @@ public class AllSkill : MonoBehaviour
         float time = 10f;
         // The removal coroutine receives the same addAtk and hero list. That way it undoes this
         // buff exactly, even if panel attack changes within the 10 seconds.
-        StartCoroutine(PrimaryGemscontroller(time, tempList, addAtk));
+        StartCoroutine(CancelPowerControl(time, tempList, addAtk));
 
         // While set, the skill cannot fire again, so at most one 10% attack buff from this hero is
-        // active at a time. It is cleared by PrimaryGemscontroller.
-        primaryGemsController = true;
+        // active at a time. It is cleared by CancelPowerControl.
+        powerControl = true;
 
         soldierInfoItem.ShowSkillResult(Manager.instace.skillDes[skillID].skillName);
     }
 
-    IEnumerator PrimaryGemscontroller(float time, List<SoldierInfoItem> tempList, int addAtk)
+    IEnumerator CancelPowerControl(float time, List<SoldierInfoItem> tempList, int addAtk)
     {
         yield return new WaitForSeconds(time);
         for (int i = 0; i < tempList.Count; i++)
@@ -1851,7 +1851,7 @@ public class AllSkill : MonoBehaviour
             tempList[i].SkillTempAtk -= addAtk;
         }
 
-        primaryGemsController = false;
+        powerControl = false;
     }
 
     // 拯救
@@ -1892,9 +1892,9 @@ public class AllSkill : MonoBehaviour
         if (UnityEngine.Random.Range(0, 100) > prob) return;
 
         int space = 100;
-        int power = 100;
+        int spirit = 100;
         long damage = soldierInfoItem.TotalAtk * 2;
-        Manager.instace.crystalPanel.Spirit -= power;
+        Manager.instace.crystalPanel.Spirit -= spirit;
         Manager.instace.crystalPanel.Space -= space;
         Manager.instace.boss.Damaged(damage, soldierInfoItem.soldier.race);
 
@@ -1906,16 +1906,16 @@ public class AllSkill : MonoBehaviour
             tempList.Add(Manager.instace.soldierInfoItemList[i]);
         }
         float time = 10f;
-        StartCoroutine(IntermediateGemscontroller(time, tempList, addAspd));
+        StartCoroutine(CancelSpiritMotivate(time, tempList, addAspd));
 
-        // Blocks re-triggering until IntermediateGemscontroller removes the 0.5 speed and clears
+        // Blocks re-triggering until CancelSpiritMotivate removes the 0.5 speed and clears
         // it.
         spiritMotivate = true;
 
         soldierInfoItem.ShowSkillResult(Manager.instace.skillDes[skillID].skillName);
     }
 
-    IEnumerator IntermediateGemscontroller(float keepTime, List<SoldierInfoItem> tempList, float aspd)
+    IEnumerator CancelSpiritMotivate(float keepTime, List<SoldierInfoItem> tempList, float aspd)
     {
         yield return new WaitForSeconds(keepTime);
         for (int i = 0; i < tempList.Count; i++)
@@ -1979,15 +1979,15 @@ public class AllSkill : MonoBehaviour
             tempList.Add(Manager.instace.soldierInfoItemList[i]);
         }
         float time = 10f;
-        StartCoroutine(Seniogems(time, tempList, crit));
+        StartCoroutine(CancelRealityBefall(time, tempList, crit));
 
-        // Blocks re-triggering until Seniogems removes the 20 crit and clears it.
+        // Blocks re-triggering until CancelRealityBefall removes the 20 crit and clears it.
         realityBefall = true;
 
         soldierInfoItem.ShowSkillResult(Manager.instace.skillDes[skillID].skillName);
     }
 
-    IEnumerator Seniogems(float time, List<SoldierInfoItem> tempList, float crit)
+    IEnumerator CancelRealityBefall(float time, List<SoldierInfoItem> tempList, float crit)
     {
         yield return new WaitForSeconds(time);
         for (int i = 0; i < tempList.Count; i++)

@@ -84,7 +84,7 @@ public class Boss : MonoBehaviour
     {
         defaultSoldier = Manager.instace.transform.Find("operatePanel/battleSoldier/content").GetChild(0).GetComponent<SoldierInfoItem>();
         damageTextList.Add(damageText);
-        StartCoroutine(DmagedMin());//每秒測量秒傷
+        StartCoroutine(MeasureDamagedMin());//每秒測量秒傷
     }
 
     /// <summary>
@@ -117,9 +117,9 @@ public class Boss : MonoBehaviour
 
         // Boss data is looked up at ID + 1, with fields HP, resistant races and their ratios; the
         // two '|' lists must be the same length.
-        string[] getBossEquation = Manager.instace.bossData[bossID + 1].Split(new char[] { ',' });//取得Boss資料
-        string[] resistanceRaceArray = getBossEquation[1].Split(new char[] { '|' });//抗性種族
-        string[] resistanceValueArray = getBossEquation[2].Split(new char[] { '|' });//抗性倍率
+        string[] bossFields = Manager.instace.bossData[bossID + 1].Split(new char[] { ',' });//取得Boss資料
+        string[] resistanceRaceArray = bossFields[1].Split(new char[] { '|' });//抗性種族
+        string[] resistanceValueArray = bossFields[2].Split(new char[] { '|' });//抗性倍率
         resistanceRace.Clear();
         resistanceValue.Clear();
         for (sbyte i = 0; i < resistanceRaceArray.Length; i++)
@@ -129,7 +129,7 @@ public class Boss : MonoBehaviour
         }
         if (isNewBoss)
         {
-            _hp = long.Parse(getBossEquation[0]);
+            _hp = long.Parse(bossFields[0]);
             bossResistancePanel.ReceiveInfo(bossImage.sprite, resistanceRace, resistanceValue, true);
         }
         else
@@ -232,23 +232,23 @@ public class Boss : MonoBehaviour
         }
         // The slash lands within the image, spreading across half its width each side of centre
         // and upward with its height.
-        float x = -200 + (bossImage.rectTransform.rect.height);
-        float y = (bossImage.rectTransform.rect.width) * .5f;
+        float maxY = -200 + (bossImage.rectTransform.rect.height);
+        float halfWidth = (bossImage.rectTransform.rect.width) * .5f;
         Image hack = hackList[0];
         hackList.RemoveAt(0);
-        hack.rectTransform.anchoredPosition = new Vector2(Random.Range(-y, y), Random.Range(-200, x));
+        hack.rectTransform.anchoredPosition = new Vector2(Random.Range(-halfWidth, halfWidth), Random.Range(-200, maxY));
 
         // The angle is drawn from 0 to 29 or from 90 to 119, with equal odds.
-        float m;//0~30 or 90~120
+        float angle;//0~30 or 90~120
         if (Random.Range(0, 2) == 0)
         {
-            m = Random.Range(0, 30);
+            angle = Random.Range(0, 30);
         }
         else
         {
-            m = Random.Range(90, 120);
+            angle = Random.Range(90, 120);
         }
-        hack.transform.eulerAngles = new Vector3(0f, 0f, m);
+        hack.transform.eulerAngles = new Vector3(0f, 0f, angle);
         hack.color = new Color(1, 1, 1, 1);
         hack.DOFade(0, 0.3f).onComplete = delegate
         {
@@ -259,7 +259,7 @@ public class Boss : MonoBehaviour
     /// 每分鐘傷害值
     /// </summary>
     /// <returns></returns>
-    private IEnumerator DmagedMin()
+    private IEnumerator MeasureDamagedMin()
     {
         // HP is sampled every 60 seconds and the drop is taken as damage per minute.
         long noteHp = Hp;
@@ -268,7 +268,7 @@ public class Boss : MonoBehaviour
         // starts again.
         if (noteHp < Hp)
         {
-            StartCoroutine(DmagedMin());
+            StartCoroutine(MeasureDamagedMin());
             yield break;
         }
         damagedMin = noteHp - Hp;
@@ -277,6 +277,6 @@ public class Boss : MonoBehaviour
         {
             PlayerPrefs.SetString("damagedMin", damagedMin.ToString());
         }
-        StartCoroutine(DmagedMin());
+        StartCoroutine(MeasureDamagedMin());
     }
 }

@@ -187,7 +187,7 @@ public class BuffBoss : MonoBehaviour
                     _parent.cloneList.Remove(gameObject);//先从本体的列表中移除
                     if (_parent.cloneList.Count == 0)//如果移除后已经没有分身
                     {
-                        _parent.Reawrd();//从本体调用领取奖
+                        _parent.Reward();//从本体调用领取奖
                     }
                     else if(_parent.parent != gameObject)
                     {
@@ -202,13 +202,13 @@ public class BuffBoss : MonoBehaviour
         }
         else
         {
-            Reawrd();//其他类型直接领取奖励
+            Reward();//其他类型直接领取奖励
         }
     }
     /// <summary>
     /// 领取奖励方法，由按钮和分裂类型进入：领取奖励方法
     /// </summary>
-    public void Reawrd()
+    public void Reward()
     {
         transform.DOScale(0, 0.1f).onComplete = delegate ()//创建一个委托
         {

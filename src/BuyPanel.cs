@@ -23,7 +23,7 @@ public class BuyPanel : MonoBehaviour
     private Transform content;//content节点
 
     public Sprite selectedSprite;//选中的背景图
-    public Sprite unselectedSprte;//非选中的背景图
+    public Sprite unselectedSprite;//非选中的背景图
     public int curSelectedID;//当前选中的ID
     private int lastSelectedID;//上次选中的ID
     private List<SoldierItem> soldierItemList=new List<SoldierItem>();//兽项列表，用于外部引用
@@ -49,7 +49,7 @@ public class BuyPanel : MonoBehaviour
         _soldierItem = Resources.Load("Prefab/soldierItem");//读取兽项预设体
         content = transform.Find("scroll/content");//找到content节点
         selectedSprite = Resources.Load("Texture/选中块", typeof(Sprite)) as Sprite;//读取选中状态的背景图片
-        unselectedSprte = Resources.Load("Texture/未选中块", typeof(Sprite)) as Sprite;//读取非选中状态的背景图片
+        unselectedSprite = Resources.Load("Texture/未选中块", typeof(Sprite)) as Sprite;//读取非选中状态的背景图片
 
         for (int i = 0; i < Manager.instace.spriteArray_soldier.Length; i++)//遍历
         {
@@ -60,7 +60,7 @@ public class BuyPanel : MonoBehaviour
 
         // -1 makes sure the first SetItemInfo call is not skipped by its same-id check.
         curSelectedID = -1;
-        bool isPanle = true;//是否需要默认选中首个兽项
+        bool selectFirst = true;//是否需要默认选中首个兽项
         for (int i = 0; i < Manager.instace.spriteArray_soldier.Length; i++)//遍历
         {
             // GetInt returns 0 for a missing key, so this selects the first soldier not yet
@@ -70,12 +70,12 @@ public class BuyPanel : MonoBehaviour
                 lastSelectedID = i;//记录为上次选中的ID
                 SetItemInfo(i);//设置当前选中兽项的提示文本参数
                 soldierItemList[i].bg.sprite = selectedSprite;//设置此兽项背景为选中状态
-                isPanle = false;//已找到，无需默认选中
+                selectFirst = false;//已找到，无需默认选中
                 break;
             }
         }
         // If every soldier is already bought, the selection falls back to item 0.
-        if (isPanle)
+        if (selectFirst)
         {
             lastSelectedID = 0;
             SetItemInfo(0);
@@ -165,7 +165,7 @@ public class BuyPanel : MonoBehaviour
         if(curSelectedID != lastSelectedID)
         {
             soldierItemList[curSelectedID].bg.sprite = selectedSprite;//将当前选中设置为选中背景状态
-            soldierItemList[lastSelectedID].bg.sprite = unselectedSprte;//将上次选中设置为非选中背景状态
+            soldierItemList[lastSelectedID].bg.sprite = unselectedSprite;//将上次选中设置为非选中背景状态
             lastSelectedID = curSelectedID;//刷新状态
         }
     }
@@ -210,7 +210,7 @@ public class BuyPanel : MonoBehaviour
 
         // Ownership is saved only after the currency has been deducted.
         PlayerPrefs.SetInt("soldier_" + curSelectedID, 1);//1本地记录该宠物购买
-        Manager.instace.InsBattleSoldider(curSelectedID);//2插入新的阵型，参数为自身id
+        Manager.instace.InsBattleSoldier(curSelectedID);//2插入新的阵型，参数为自身id
         buyBtn.gameObject.SetActive(false);//3隐藏购买按钮
     }
 }

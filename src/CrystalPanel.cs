@@ -9,7 +9,7 @@ public class CrystalPanel : MonoBehaviour
 
 
     private Text powerText, spiritText, realityText, soulText, timeText, spaceText;
-    private Text powerBtnText, spiritBtnText, realitBtnText, soulBtnText, timeBtnText, spaceBtnText;
+    private Text powerBtnText, spiritBtnText, realityBtnText, soulBtnText, timeBtnText, spaceBtnText;
 
 
     private Text desText, outputText, goldExpendText, goodsExpendText, upBtnText,lvText;
@@ -294,7 +294,7 @@ public class CrystalPanel : MonoBehaviour
         //按钮文本Text
         powerBtnText = powerBtn.transform.Find("Text").GetComponent<Text>();
         spiritBtnText = spiritBtn.transform.Find("Text").GetComponent<Text>();
-        realitBtnText = realityBtn.transform.Find("Text").GetComponent<Text>();
+        realityBtnText = realityBtn.transform.Find("Text").GetComponent<Text>();
         soulBtnText = soulBtn.transform.Find("Text").GetComponent<Text>();
         timeBtnText = timeBtn.transform.Find("Text").GetComponent<Text>();
         spaceBtnText = spaceBtn.transform.Find("Text").GetComponent<Text>();
@@ -363,7 +363,7 @@ public class CrystalPanel : MonoBehaviour
         desText.text = Manager.instace.baseLanguage[20].Replace("[name]", powerBtnText.text);
         powerBtnText.text = Manager.instace.baseLanguage[21];
         spiritBtnText.text = Manager.instace.baseLanguage[22];
-        realitBtnText.text = Manager.instace.baseLanguage[23];
+        realityBtnText.text = Manager.instace.baseLanguage[23];
         soulBtnText.text = Manager.instace.baseLanguage[24];
         timeBtnText.text = Manager.instace.baseLanguage[25];
         spaceBtnText.text = Manager.instace.baseLanguage[26];
@@ -605,7 +605,7 @@ public class CrystalPanel : MonoBehaviour
             lvText.text =string.Empty;
         }
         outputText.text = Manager.instace.baseLanguage[19].Replace("[time]", realityTime.ToString()).Replace("[count]", RealityProduceRate.ToString());
-        desText.text = Manager.instace.baseLanguage[20].Replace("[name]", realitBtnText.text);
+        desText.text = Manager.instace.baseLanguage[20].Replace("[name]", realityBtnText.text);
         if (!goldExpendText.gameObject.activeSelf)
         {
             goldExpendText.gameObject.SetActive(true);

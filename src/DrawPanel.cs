@@ -7,7 +7,7 @@ public class DrawPanel : MonoBehaviour
 {
     GameObject clone;
     LineRenderer line;
-    int i;
+    int pointCount;
     GameObject target;
     Vector2 screenCenter;
     // Start is called before the first frame update
@@ -39,7 +39,7 @@ public class DrawPanel : MonoBehaviour
                 line.endColor = Color.white;
                 line.startWidth = 0.05f;
                 line.endWidth = 0.05f;
-                i = 0;
+                pointCount = 0;
             }
         }
 
@@ -49,9 +49,9 @@ public class DrawPanel : MonoBehaviour
             }
             // Adds one point per frame while the button is held; z 15 is the depth in front of the
             // camera where points are placed.
-            i++;
-            line.positionCount = i;
-            line.SetPosition(i - 1,
+            pointCount++;
+            line.positionCount = pointCount;
+            line.SetPosition(pointCount - 1,
                 Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 15.0f)));
         }
 

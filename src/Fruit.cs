@@ -8,7 +8,7 @@ public class Fruit : MonoBehaviour
     Button go;
     Button closeBtn;
     Transform lights;
-    private Sprite[] imageSprits = new Sprite[2];
+    private Sprite[] imageSprites = new Sprite[2];
     private Sprite[] rewardBgSprites = new Sprite[2];
     List<Image> lightImages = new List<Image>();
     Image[] rewardBgs = new Image[20];
@@ -28,8 +28,8 @@ public class Fruit : MonoBehaviour
         // One-time setup; go stays null only before the first enable, so listeners are added once.
         if (go == null)
         {
-            imageSprits[0] = Resources.Load("Texture/水果机4", typeof(Sprite)) as Sprite;
-            imageSprits[1] = Resources.Load("Texture/水果机5", typeof(Sprite)) as Sprite;
+            imageSprites[0] = Resources.Load("Texture/水果机4", typeof(Sprite)) as Sprite;
+            imageSprites[1] = Resources.Load("Texture/水果机5", typeof(Sprite)) as Sprite;
             rewardBgSprites[0] = Resources.Load("Texture/水果机7", typeof(Sprite)) as Sprite;
             rewardBgSprites[1] = Resources.Load("Texture/水果机6", typeof(Sprite)) as Sprite;
             go = transform.Find("go").GetComponent<Button>();
@@ -67,12 +67,12 @@ public class Fruit : MonoBehaviour
         {
             if (i % 2 == 0)
             {
-                lightImages[i].sprite = imageSprits[1];
+                lightImages[i].sprite = imageSprites[1];
                 StartCoroutine(SwitchSprite(lightImages[i],0));
             }
             else
             {
-                lightImages[i].sprite = imageSprits[0];
+                lightImages[i].sprite = imageSprites[0];
                 StartCoroutine(SwitchSprite(lightImages[i],1));
             }
 
@@ -87,7 +87,7 @@ public class Fruit : MonoBehaviour
     IEnumerator SwitchSprite(Image image,int index)
     {
         yield return new WaitForSeconds(0.5f);
-        image.sprite = imageSprits[index];
+        image.sprite = imageSprites[index];
         image.SetNativeSize();
         StartCoroutine(SwitchSprite(image,index == 0 ? 1:0));
     }

@@ -223,7 +223,7 @@ public class GiftType : MonoBehaviour
     /// Shared click handler. Every button passes both key names, but only the one that fits the
     /// current type is used, and whichCrystal matters only for Crystal.
     /// </summary>
-    void OnBtnClick(Text text, string giftAtkPercent_Num, Race race, string giftApsd_Nunm, sbyte whichCrystal)
+    void OnBtnClick(Text text, string giftAtkPercent_Num, Race race, string giftAspd_Num, sbyte whichCrystal)
     {
         // With no points left, only the point counter pulses and nothing is spent.
         if (giftPanel.Gift <= 0)
@@ -252,7 +252,7 @@ public class GiftType : MonoBehaviour
                     }
                     break;
                 case Type.Aspd:
-                    PlayerPrefs.SetFloat(giftApsd_Nunm, PlayerPrefs.GetFloat(giftApsd_Nunm) + LIM.giftAspd);
+                    PlayerPrefs.SetFloat(giftAspd_Num, PlayerPrefs.GetFloat(giftAspd_Num) + LIM.giftAspd);
                     for (int i = 0; i < Manager.instace.soldierInfoItemList.Count; i++)
                     {
                         if (Manager.instace.soldierInfoItemList[i].soldier.race == race)

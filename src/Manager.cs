@@ -176,7 +176,7 @@ public class Manager : MonoBehaviour
         buffBoss = Resources.Load("Prefab/buffBoss", typeof(GameObject)) as GameObject;
         _audio = Camera.main.gameObject.GetComponent<AudioSource>();
         insBuffBossTimer = InsBuffBossGap();
-        // LoadData must run before the loop below. InsBattleSoldider indexes soldierBaseValue and
+        // LoadData must run before the loop below. InsBattleSoldier indexes soldierBaseValue and
         // soldierName, and those arrays are filled in LoadData.
         LoadData();
         // The loop is bounded by the number of soldier sprites. A saved soldier only appears if it
@@ -185,7 +185,7 @@ public class Manager : MonoBehaviour
         {
             if (PlayerPrefs.GetInt("soldier_" + i) > 0)
             {
-                InsBattleSoldider(i);
+                InsBattleSoldier(i);
             }
         }
         // PlayerPrefs has no long type, so gold and gems are stored as strings and parsed here.
@@ -317,7 +317,7 @@ public class Manager : MonoBehaviour
     /// Adds a soldier row to the battle list and keeps the rows sorted by ascending soldier id. The
     /// new row is created last, then moved back to sit after the nearest row with a smaller id.
     /// </summary>
-    public void InsBattleSoldider(int id)
+    public void InsBattleSoldier(int id)
     {
         GameObject soldierInfoItem = Instantiate(obj_soldierInfoItem, battleSoldierContent) as GameObject;
         SoldierInfoItem soldierInfoItem_item = soldierInfoItem.GetComponent<SoldierInfoItem>();

@@ -151,11 +151,11 @@ public class OutlinePanel : MonoBehaviour
     {
         title.gameObject.SetActive(false);
         adsBtn.gameObject.SetActive(true);
-        RectTransform __adsRect = adsBtn.GetComponent<RectTransform>();
-        RectTransform __cancelRect = cancelBtn.GetComponent<RectTransform>();
+        RectTransform adsRect = adsBtn.GetComponent<RectTransform>();
+        RectTransform cancelRect = cancelBtn.GetComponent<RectTransform>();
         // With an ad, both buttons sit side by side at x = -200 and x = 200.
-        __adsRect.anchoredPosition = new Vector2(-200f, __adsRect.anchoredPosition.y);
-        __cancelRect.anchoredPosition = new Vector2(200f, __cancelRect.anchoredPosition.y);
+        adsRect.anchoredPosition = new Vector2(-200f, adsRect.anchoredPosition.y);
+        cancelRect.anchoredPosition = new Vector2(200f, cancelRect.anchoredPosition.y);
         ShowOutlineEarnings();
     }
 
@@ -163,9 +163,9 @@ public class OutlinePanel : MonoBehaviour
     {
         titleText.text = Manager.instace.baseLanguage[13];
         adsBtn.gameObject.SetActive(false);
-        RectTransform __cancelRect = cancelBtn.GetComponent<RectTransform>();
+        RectTransform cancelRect = cancelBtn.GetComponent<RectTransform>();
         // Without an ad, only cancel shows, centred.
-        __cancelRect.anchoredPosition = new Vector2(0f, __cancelRect.anchoredPosition.y);
+        cancelRect.anchoredPosition = new Vector2(0f, cancelRect.anchoredPosition.y);
         ShowOutlineEarnings();
     }
 
@@ -178,15 +178,15 @@ public class OutlinePanel : MonoBehaviour
         // culture; otherwise it throws.
         DateTime time2 = DateTime.Parse(PlayerPrefs.GetString("outlineTime"));
         TimeSpan ts = time1 - time2;
-        int ms = (int)ts.TotalSeconds;
+        int seconds = (int)ts.TotalSeconds;
         // Offline time is capped at 28800 seconds (8 hours). A clock set back gives a negative
         // value, which is not clamped.
-        if (ms > 28800) ms = 28800;
+        if (seconds > 28800) seconds = 28800;
 
         for (int i = 0; i < Manager.instace.soldierInfoItemList.Count; i++)
         {
             // Each soldier's share is DPS times seconds. 50 DPS over 3600 s gives 180000.
-            long temp = (long)(Manager.instace.soldierInfoItemList[i].DPS * ms);
+            long temp = (long)(Manager.instace.soldierInfoItemList[i].DPS * seconds);
             outlineDamage += temp;
             Manager.instace.outlineListPanel.SetList(
                 Manager.instace.soldierInfoItemList[i].soldierImage.sprite,
@@ -201,12 +201,12 @@ public class OutlinePanel : MonoBehaviour
         // Crystal gain is rate / cycle time * seconds. A rate of 2 per 10 s over 3600 s gives 720
         // when the operands are floating point; if both are integers, the division truncates
         // first.
-        outlinePower = (int)(Manager.instace.crystalPanel.PowerProduceRate / Manager.instace.crystalPanel.powerTime * ms);
-        outlineSpirit = (int)(Manager.instace.crystalPanel.SpiritProduceRate / Manager.instace.crystalPanel.spiritTime * ms);
-        outlineReality = (int)(Manager.instace.crystalPanel.RealityProduceRate / Manager.instace.crystalPanel.realityTime * ms);
-        outlineSoul = (int)(Manager.instace.crystalPanel.SoulProduceRate / Manager.instace.crystalPanel.soulTime * ms);
-        outlineTime = (int)(Manager.instace.crystalPanel.TimeProduceRate / Manager.instace.crystalPanel.timeTime * ms);
-        outlineSpace = (int)(Manager.instace.crystalPanel.SpaceProduceRate / Manager.instace.crystalPanel.spaceTime * ms);
+        outlinePower = (int)(Manager.instace.crystalPanel.PowerProduceRate / Manager.instace.crystalPanel.powerTime * seconds);
+        outlineSpirit = (int)(Manager.instace.crystalPanel.SpiritProduceRate / Manager.instace.crystalPanel.spiritTime * seconds);
+        outlineReality = (int)(Manager.instace.crystalPanel.RealityProduceRate / Manager.instace.crystalPanel.realityTime * seconds);
+        outlineSoul = (int)(Manager.instace.crystalPanel.SoulProduceRate / Manager.instace.crystalPanel.soulTime * seconds);
+        outlineTime = (int)(Manager.instace.crystalPanel.TimeProduceRate / Manager.instace.crystalPanel.timeTime * seconds);
+        outlineSpace = (int)(Manager.instace.crystalPanel.SpaceProduceRate / Manager.instace.crystalPanel.spaceTime * seconds);
 
         powerText.text = Manager.instace.NumShow(outlinePower.ToString());
         spiritText.text = Manager.instace.NumShow(outlineSpirit.ToString());

@@ -21,8 +21,8 @@ public class SetPanel : MonoBehaviour
 
     Button musicBtn, languageBtn, outlineListBtn, bossBtn, memoryBtn, shareBtn;
     Text musicText, languageText, outlineText, bossBtnText, memoryBtnText, shareBtnText, reward_0_Text, reward_1_Text;
-    Image musicImage, cImage, eImage, memoryInamge, reward_1_Image;
-    bool getingReward;
+    Image musicImage, cImage, eImage, memoryImage, reward_1_Image;
+    bool gettingReward;
     /// <summary>
     /// Count of share rewards already claimed; it picks both the reward size and the second
     /// reward's currency.
@@ -70,7 +70,7 @@ public class SetPanel : MonoBehaviour
         shareBtn = transform.Find("Image/shareBtn").GetComponent<Button>();
         memoryBtnText = memoryBtn.transform.Find("Text").GetComponent<Text>();
         shareBtnText = shareBtn.transform.Find("Text").GetComponent<Text>();
-        memoryInamge = memoryBtn.transform.Find("Image").GetComponent<Image>();
+        memoryImage = memoryBtn.transform.Find("Image").GetComponent<Image>();
 
         reward_0_Text = shareBtn.transform.Find("reward_0_Text").GetComponent<Text>();
         reward_1_Text = shareBtn.transform.Find("reward_1_Text").GetComponent<Text>();
@@ -86,7 +86,7 @@ public class SetPanel : MonoBehaviour
 
         // The stored flag is used directly as the index, so "memory" must hold only 0 or 1; an
         // unset key reads as 0.
-        memoryInamge.sprite = memorySprite[PlayerPrefs.GetInt("memory")];
+        memoryImage.sprite = memorySprite[PlayerPrefs.GetInt("memory")];
 
         // 初始化图片
         musicImage.sprite = musicSprite[PlayerPrefs.GetInt("music")];
@@ -209,13 +209,13 @@ public class SetPanel : MonoBehaviour
         {
             Manager.instace.memoryUp = false;
             PlayerPrefs.SetInt("memory", 0);
-            memoryInamge.sprite = memorySprite[0];
+            memoryImage.sprite = memorySprite[0];
         }
         else
         {
             Manager.instace.memoryUp = true;
             PlayerPrefs.SetInt("memory", 1);
-            memoryInamge.sprite = memorySprite[1];
+            memoryImage.sprite = memorySprite[1];
         }
     }
 
@@ -224,9 +224,9 @@ public class SetPanel : MonoBehaviour
     /// </summary>
     void OnShareClick()
     {
-        // getingReward blocks repeat clicks during the five-second wait from starting a second
+        // gettingReward blocks repeat clicks during the five-second wait from starting a second
         // payout; the share itself still runs on every click.
-        if (reward_0_Text.gameObject.activeSelf && !getingReward)
+        if (reward_0_Text.gameObject.activeSelf && !gettingReward)
         {
             StartCoroutine(ShareReward());
         }
@@ -244,7 +244,7 @@ public class SetPanel : MonoBehaviour
     {
         // Never reset here; the hidden labels then stop further claims for the rest of the panel's
         // life.
-        getingReward = true;
+        gettingReward = true;
         // The payout comes five seconds after the click, whatever the outcome of the share.
         yield return new WaitForSeconds(5);
         // Amounts are read back from the labels set in Awake, so the label text is the only record

@@ -38,16 +38,16 @@ public class Share : MonoBehaviour
         AndroidJavaObject javaObject = new AndroidJavaObject("android.util.Base64");
         // Round-trips the PNG through Base64 to get a Java byte array that BitmapFactory can
         // decode into a native Bitmap.
-        String picUri = Convert.ToBase64String(picture.EncodeToPNG());
-        byte[] bytes = javaObject.CallStatic<byte[]>("decode", picUri, 0);
+        String pngBase64 = Convert.ToBase64String(picture.EncodeToPNG());
+        byte[] bytes = javaObject.CallStatic<byte[]>("decode", pngBase64, 0);
 
         //转换原生bitmap
         AndroidJavaObject bitmap = new AndroidJavaObject("android.graphics.BitmapFactory").CallStatic<AndroidJavaObject>("decodeByteArray", bytes, 0, bytes.Length);
         //保存图片
         AndroidJavaClass cls_Image = new AndroidJavaClass("android.provider.MediaStore$Images$Media");
         AndroidJavaObject obj_Activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
-        AndroidJavaObject obj_Bitmap = new AndroidJavaClass("android.graphics.Bitmap$CompressFormat").GetStatic<AndroidJavaObject>("JPEG");
-        bitmap.Call<bool>("compress", obj_Bitmap, 100, new AndroidJavaObject("java.io.ByteArrayOutputStream"));
+        AndroidJavaObject jpegFormat = new AndroidJavaClass("android.graphics.Bitmap$CompressFormat").GetStatic<AndroidJavaObject>("JPEG");
+        bitmap.Call<bool>("compress", jpegFormat, 100, new AndroidJavaObject("java.io.ByteArrayOutputStream"));
         //保存图片
         string url = cls_Image.CallStatic<string>("insertImage", obj_Activity.Call<AndroidJavaObject>("getContentResolver"), bitmap, picture.name, String.Empty);
         //创建图片Uri对象

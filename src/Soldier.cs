@@ -7,7 +7,7 @@ public class Soldier
     int _atk;
     int _atkLv;
     float _aspd;
-    int _asdpLv;
+    int _aspdLv;
 
     public int id { get { return _id; } set { _id = value; } }
     public Race race { get { return _race; } set { _race = value; } }
@@ -23,5 +23,5 @@ public class Soldier
     /// input becomes 0.2.
     /// </summary>
     public float aspd { get { return _aspd; } set { if (value < 0.2f) { value = 0.2f; } _aspd = value; } } 
-    public int aspdLv { get { return _asdpLv; } set { _asdpLv = value; } }
+    public int aspdLv { get { return _aspdLv; } set { _aspdLv = value; } }
 }

@@ -59,15 +59,15 @@ public class SoldierInfoItem : MonoBehaviour
     {
         get
         {
-            float a2 = Aspd - GiftAspd;
-            if (a2 < 0.2f)
+            float interval = Aspd - GiftAspd;
+            if (interval < 0.2f)
             {
-                a2 = 0.2f;
+                interval = 0.2f;
             }
-            sbyte atkRacemodulus = Manager.instace.boss.ResistanceIndex(this.soldier.race);
-            if(atkRacemodulus > -1)
+            sbyte resistanceIndex = Manager.instace.boss.ResistanceIndex(this.soldier.race);
+            if(resistanceIndex > -1)
             {
-                return (PanelAtk+GiftAtkPercent*PanelAtk) / a2 * (1-Manager.instace.boss.resistanceValue[atkRacemodulus]);
+                return (PanelAtk+GiftAtkPercent*PanelAtk) / interval * (1-Manager.instace.boss.resistanceValue[resistanceIndex]);
             }
             return (PanelAtk + GiftAtkPercent * PanelAtk) / a2;
         }
@@ -443,7 +443,7 @@ public class SoldierInfoItem : MonoBehaviour
     {
         get
         {
-            float xxx = 0;
+            float decay = 0;
             // Picks the decay of the band that holds the next level. These ranges must match the
             // bands in Aspd.
             if (soldier.aspdLv + 1 <= 10
@@ -453,7 +453,7 @@ public class SoldierInfoItem : MonoBehaviour
                 || (soldier.aspdLv + 1 > 120 && soldier.aspdLv + 1 <= 130)
                 )
             {
-                xxx = baseValue.aspdDecay_0;
+                decay = baseValue.aspdDecay_0;
             }
             else if (
                 (soldier.aspdLv + 1 > 10 && soldier.aspdLv + 1 <= 20)
@@ -463,17 +463,17 @@ public class SoldierInfoItem : MonoBehaviour
                 || (soldier.aspdLv + 1 > 130 && soldier.aspdLv + 1 <= 140)
                 )
             {
-                xxx = baseValue.aspdDecay_1;
+                decay = baseValue.aspdDecay_1;
             }
             else
             {
-                xxx = baseValue.aspdDecay_2;
+                decay = baseValue.aspdDecay_2;
             }
-            if (Aspd - xxx < 0.2f)
+            if (Aspd - decay < 0.2f)
             {
                 return Aspd - 0.2f;
             }
-            return xxx;
+            return decay;
         }
     }
 
@@ -528,7 +528,7 @@ public class SoldierInfoItem : MonoBehaviour
     /// - 500 = 500, so level 10 gives 1000 on either line and level 11 gives 1050. It must run
     /// before Atk or NextLvAtk is read.
     /// </summary>
-    private void Setabcd()
+    private void SetAtkBands()
     {
         a0 = baseValue.baseAtk;
         a1 = (float)(a0 * baseValue.atkDecay_1);
@@ -590,7 +590,7 @@ public class SoldierInfoItem : MonoBehaviour
             skillIDList.Add(id * 2);
             skillIDList.Add(id * 2 + 1);
             allSkill = gameObject.AddComponent<AllSkill>();
-            Setabcd();
+            SetAtkBands();
         }
         soldier.name = soldierName;
         soldier.id = id;

@@ -11,7 +11,7 @@ public class Turntable : MonoBehaviour
     private Text miss_0, miss_1;                                //未中奖文本
     private Button pointerBtn, closeBtn;                        //旋转按钮,关闭按钮
     private List<Image> lightImages = new List<Image>();        //亮灯的集合
-    private Sprite[] imageSprits = new Sprite[2];               //加载存放亮灯两种状态精灵的数组
+    private Sprite[] imageSprites = new Sprite[2];               //加载存放亮灯两种状态精灵的数组
     private Transform[] buff = new Transform[4];                //奖励图片的集合
     private bool run;
     private float speed;                                        //转盘转动速度
@@ -22,8 +22,8 @@ public class Turntable : MonoBehaviour
         //首次打开加载相关图片和文本，并为按钮添加事件
         if (rewardBg == null)
         {
-            imageSprits[0] = Resources.Load("Texture/大转盘4", typeof(Sprite)) as Sprite;
-            imageSprits[1] = Resources.Load("Texture/大转盘5", typeof(Sprite)) as Sprite;
+            imageSprites[0] = Resources.Load("Texture/大转盘4", typeof(Sprite)) as Sprite;
+            imageSprites[1] = Resources.Load("Texture/大转盘5", typeof(Sprite)) as Sprite;
             rewardBg = transform.Find("rewardBg");
             miss_0 = rewardBg.Find("miss_0").GetComponent<Text>();
             miss_1 = rewardBg.Find("miss_1").GetComponent<Text>();
@@ -61,13 +61,13 @@ public class Turntable : MonoBehaviour
             // Even and odd lights start in opposite states, so neighbours alternate.
             if (i % 2 == 0)
             {
-                lightImages[i].sprite = imageSprits[1];
+                lightImages[i].sprite = imageSprites[1];
                 //开启0.5秒一次切换亮灯样式
                 StartCoroutine(SwitchSprite(lightImages[i], 0));
             }
             else
             {
-                lightImages[i].sprite = imageSprits[0];
+                lightImages[i].sprite = imageSprites[0];
                 StartCoroutine(SwitchSprite(lightImages[i], 1));
             }
         }
@@ -80,7 +80,7 @@ public class Turntable : MonoBehaviour
     private IEnumerator SwitchSprite(Image image, int index)
     {
         yield return new WaitForSeconds(0.5f);
-        image.sprite = imageSprits[index];
+        image.sprite = imageSprites[index];
         StartCoroutine(SwitchSprite(image, index == 0 ? 1 : 0));
     }
 

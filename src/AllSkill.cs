@@ -495,7 +495,7 @@ public class AllSkill : MonoBehaviour
         float time = 5f;
         // The prior temporary speed is kept so CancelLimAspd can put it back after 5 seconds.
         float aspd = soldierInfoItem.SkillTempAspd;
-        soldierInfoItem.SkillTempAspd = soldierInfoItem.soldier.aspd - 0.2f;
+        soldierInfoItem.SkillTempAspd = soldierInfoItem.soldier.aspd - LIM.aspd;
 
         StartCoroutine(CancelLimAspd(time, aspd));
         soldierInfoItem.ShowSkillResult(Manager.instace.skillDes[skillID].skillName);
@@ -944,7 +944,7 @@ public class AllSkill : MonoBehaviour
             return;
 
         // Stops adding speed once Aspd is at 0.2 or below.
-        if (soldierInfoItem.Aspd <= 0.2f) return;
+        if (soldierInfoItem.Aspd <= LIM.aspd) return;
 
         int prob = 10;
         if (UnityEngine.Random.Range(0, 100) > prob) return;

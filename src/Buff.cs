@@ -270,7 +270,7 @@ public class Buff : MonoBehaviour
         }
         else if (buffIndex == 1)
         {
-            // apsd
+            // aspd
             aspd_timer = aspd_time = keepTime;
             BuffSort(1, true, rewardImagePos);
 
@@ -278,7 +278,7 @@ public class Buff : MonoBehaviour
             {
                 if (!aspdBuffList.Contains(Manager.instace.soldierInfoItemList[i]))
                 {
-                    Manager.instace.soldierInfoItemList[i].BuffAspd += 0.25f;
+                    Manager.instace.soldierInfoItemList[i].BuffAspd += aspd;
                     aspdBuffList.Add(Manager.instace.soldierInfoItemList[i]);
                 }
             }
@@ -379,7 +379,7 @@ public class Buff : MonoBehaviour
 
                 for (int i = 0; i < aspdBuffList.Count; i++)
                 {
-                    aspdBuffList[i].BuffAspd -= 0.25f;
+                    aspdBuffList[i].BuffAspd -= aspd;
                 }
 
                 aspdBuffList.Clear();

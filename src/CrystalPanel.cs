@@ -723,7 +723,7 @@ public class CrystalPanel : MonoBehaviour
         {
             // Upgrade gold cost grows 6.4% per level from the base in goldBaseExpend, truncated to
             // long. For example, Power at level 10 costs 500 * 1.064^10 ≈ 500 * 1.859 = 929 gold.
-            upLvGoldPrice = (long)(goldBaseExpend[0] * Mathf.Pow(1.064f, Power_lv));
+            upLvGoldPrice = (long)(goldBaseExpend[0] * Mathf.Pow(LIM.upLvAltarGold, Power_lv));
             // Power upgrades cost no crystals. With the price at 0, whichever crystal branch
             // OnUpClick takes passes its check and subtracts nothing.
             upLvCrystalPrice = 0;
@@ -734,39 +734,39 @@ public class CrystalPanel : MonoBehaviour
         }
         else if(curSelectedBtn == spiritBtn)
         {
-            upLvGoldPrice = (long)(goldBaseExpend[1] * Mathf.Pow(1.064f,Spirit_lv));
+            upLvGoldPrice = (long)(goldBaseExpend[1] * Mathf.Pow(LIM.upLvAltarGold,Spirit_lv));
             // The crystal cost grows 6.5% per level from crystalExpend. For example, Spirit at
             // level 10 costs 1000 * 1.064^10 ≈ 1859 gold and 5 * 1.065^10 ≈ 9.38, which truncates
             // to 9 crystals.
-            upLvCrystalPrice = (long)(crystalExpend[1] * Mathf.Pow(1.065f, Spirit_lv));
+            upLvCrystalPrice = (long)(crystalExpend[1] * Mathf.Pow(LIM.upLvAltarCrystal, Spirit_lv));
             goldExpendText.text = Manager.instace.NumShow(upLvGoldPrice.ToString());
             goodsExpendText.text = Manager.instace.NumShow(upLvCrystalPrice.ToString());
         }
         else     if(curSelectedBtn == realityBtn)
         {
-            upLvGoldPrice = (long)(goldBaseExpend[2] * Mathf.Pow(1.064f,Reality_lv));
-            upLvCrystalPrice = (long)(crystalExpend[2] * Mathf.Pow(1.065f, Reality_lv));
+            upLvGoldPrice = (long)(goldBaseExpend[2] * Mathf.Pow(LIM.upLvAltarGold,Reality_lv));
+            upLvCrystalPrice = (long)(crystalExpend[2] * Mathf.Pow(LIM.upLvAltarCrystal, Reality_lv));
             goldExpendText.text = Manager.instace.NumShow(upLvGoldPrice.ToString());
             goodsExpendText.text = Manager.instace.NumShow(upLvCrystalPrice.ToString());
         }
         else     if(curSelectedBtn == soulBtn)
         {
-            upLvGoldPrice = (long)(goldBaseExpend[3] * Mathf.Pow(1.064f,Soul_lv));
-            upLvCrystalPrice = (long)(crystalExpend[3] * Mathf.Pow(1.065f, Soul_lv));
+            upLvGoldPrice = (long)(goldBaseExpend[3] * Mathf.Pow(LIM.upLvAltarGold,Soul_lv));
+            upLvCrystalPrice = (long)(crystalExpend[3] * Mathf.Pow(LIM.upLvAltarCrystal, Soul_lv));
             goldExpendText.text = Manager.instace.NumShow(upLvGoldPrice.ToString());
             goodsExpendText.text = Manager.instace.NumShow(upLvCrystalPrice.ToString());
         }
         else     if(curSelectedBtn == timeBtn)
         {
-            upLvGoldPrice = (long)(goldBaseExpend[4] * Mathf.Pow(1.064f,Time_lv));
-            upLvCrystalPrice = (long)(crystalExpend[4] * Mathf.Pow(1.065f, Time_lv));
+            upLvGoldPrice = (long)(goldBaseExpend[4] * Mathf.Pow(LIM.upLvAltarGold,Time_lv));
+            upLvCrystalPrice = (long)(crystalExpend[4] * Mathf.Pow(LIM.upLvAltarCrystal, Time_lv));
             goldExpendText.text = Manager.instace.NumShow(upLvGoldPrice.ToString());
             goodsExpendText.text = Manager.instace.NumShow(upLvCrystalPrice.ToString());
         }
         else     if(curSelectedBtn == spaceBtn)
         {
-            upLvGoldPrice = (long)(goldBaseExpend[5] * Mathf.Pow(1.064f,Space_lv));
-            upLvCrystalPrice = (long)(crystalExpend[5] * Mathf.Pow(1.065f, Space_lv));
+            upLvGoldPrice = (long)(goldBaseExpend[5] * Mathf.Pow(LIM.upLvAltarGold,Space_lv));
+            upLvCrystalPrice = (long)(crystalExpend[5] * Mathf.Pow(LIM.upLvAltarCrystal, Space_lv));
             goldExpendText.text = Manager.instace.NumShow(upLvGoldPrice.ToString());
             goodsExpendText.text = Manager.instace.NumShow(upLvCrystalPrice.ToString());
         }

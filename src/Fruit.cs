@@ -226,7 +226,7 @@ public class Fruit : MonoBehaviour
         switch (rewardIndex)
         {
             case 0:
-                rewardCount = 10;
+                rewardCount = GameReward.gemReward;
                 Manager.instace.Gem += rewardCount;
                 StartCoroutine(ShowRewardPanel(7));
                 StartCoroutine(RainTween(gameReward.sprites[7]));
@@ -247,7 +247,7 @@ public class Fruit : MonoBehaviour
                 StartCoroutine(ShowCloseBtn(3.5f));
                 break;
             case 4:
-                gameReward.buff.SetBuffInfo(0,60,rewardBgs[4].transform.position);
+                gameReward.buff.SetBuffInfo(0,GameReward.buffTime,rewardBgs[4].transform.position);
                 StartCoroutine(ShowCloseBtn(1f));
                 break;
             case 5:
@@ -276,7 +276,7 @@ public class Fruit : MonoBehaviour
                 StartCoroutine(ShowCloseBtn(3.5f));
                 break;
             case 9:
-                gameReward.buff.SetBuffInfo(1,60,rewardBgs[9].transform.position);
+                gameReward.buff.SetBuffInfo(1,GameReward.buffTime,rewardBgs[9].transform.position);
                 StartCoroutine(ShowCloseBtn(1f));
                 break;
             case 10:
@@ -301,7 +301,7 @@ public class Fruit : MonoBehaviour
                 StartCoroutine(ShowCloseBtn(1f));
                 break;
             case 14:
-                gameReward.buff.SetBuffInfo(3,60,rewardBgs[14].transform.position);
+                gameReward.buff.SetBuffInfo(3,GameReward.buffTime,rewardBgs[14].transform.position);
                 StartCoroutine(ShowCloseBtn(1f));
                 break;
             case 15:
@@ -312,7 +312,7 @@ public class Fruit : MonoBehaviour
                 StartCoroutine(ShowCloseBtn(3.5f));
                 break;
             case 16:
-                gameReward.buff.SetBuffInfo(2,60,rewardBgs[16].transform.position);
+                gameReward.buff.SetBuffInfo(2,GameReward.buffTime,rewardBgs[16].transform.position);
                 StartCoroutine(ShowCloseBtn(1f));
                 break;
             case 17:

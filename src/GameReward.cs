@@ -87,7 +87,7 @@ public class GameReward : MonoBehaviour
         // A negative total after overflow falls back to a fixed large reward.
         if (reward<0)
         {
-            reward = 900000000000000000;
+            reward = LIM.longMax;
         }
 
         return reward;

@@ -64,9 +64,9 @@ public class Manager : MonoBehaviour
         {
             // Caps gold at 9×10^17. That is about a tenth below long.MaxValue, so adding further
             // gold before the cap is applied does not wrap around.
-            if (value > 900000000000000000)
+            if (value > LIM.longMax)
             {
-                value = 900000000000000000;
+                value = LIM.longMax;
             }
             this._gold = value;
             // Setting Gold always rewrites the label, so goldText must already be assigned before

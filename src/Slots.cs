@@ -273,7 +273,7 @@ public class Slots : MonoBehaviour
                 Manager.instace.Gold += rewardCount;
                 break;
             case 7:
-                rewardCount = 10;
+                rewardCount = GameReward.gemReward;
                 Manager.instace.Gem += rewardCount;
                 break;
         }

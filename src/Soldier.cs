@@ -22,6 +22,6 @@ public class Soldier
     /// Values below 0.2 are raised to 0.2, so aspd never goes under that floor; zero or negative
     /// input becomes 0.2.
     /// </summary>
-    public float aspd { get { return _aspd; } set { if (value < 0.2f) { value = 0.2f; } _aspd = value; } } 
+    public float aspd { get { return _aspd; } set { if (value < LIM.aspd) { value = LIM.aspd; } _aspd = value; } } 
     public int aspdLv { get { return _aspdLv; } set { _aspdLv = value; } }
 }

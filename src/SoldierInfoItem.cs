@@ -60,9 +60,9 @@ public class SoldierInfoItem : MonoBehaviour
         get
         {
             float interval = Aspd - GiftAspd;
-            if (interval < 0.2f)
+            if (interval < LIM.aspd)
             {
-                interval = 0.2f;
+                interval = LIM.aspd;
             }
             sbyte resistanceIndex = Manager.instace.boss.ResistanceIndex(this.soldier.race);
             if(resistanceIndex > -1)
@@ -342,7 +342,7 @@ public class SoldierInfoItem : MonoBehaviour
         get { return skillTempAspd; }
         // While the total is pinned at the 0.2 floor, the temporary bonus is reset to Aspd - 0.2,
         // which is exactly the amount that reaches the floor.
-        set { skillTempAspd = value; if (TotalAspd == 0.2f) { skillTempAspd = Aspd - 0.2f; } UpdateShowGainAspd(); }
+        set { skillTempAspd = value; if (TotalAspd == LIM.aspd) { skillTempAspd = Aspd - LIM.aspd; } UpdateShowGainAspd(); }
     }
     private float buffAspd;
 
@@ -430,9 +430,9 @@ public class SoldierInfoItem : MonoBehaviour
                 aspd -= baseValue.aspdDecay_2 * (soldier.aspdLv - 140) + baseValue.aspdDecay_2 * 40 + baseValue.aspdDecay_1 * 50 + baseValue.aspdDecay_0 * 49;
             }
             // This 0.2 floor is shared with TotalAspd, DPS and SkillTempAspd.
-            if (aspd < 0.2f)
+            if (aspd < LIM.aspd)
             {
-                aspd = 0.2f;
+                aspd = LIM.aspd;
             }
             return aspd;
         }
@@ -469,9 +469,9 @@ public class SoldierInfoItem : MonoBehaviour
             {
                 decay = baseValue.aspdDecay_2;
             }
-            if (Aspd - decay < 0.2f)
+            if (Aspd - decay < LIM.aspd)
             {
-                return Aspd - 0.2f;
+                return Aspd - LIM.aspd;
             }
             return decay;
         }
@@ -513,7 +513,7 @@ public class SoldierInfoItem : MonoBehaviour
         get
         {
             float aspd = Aspd - GainAspd;
-            if (aspd < 0.2f) { aspd = 0.2f; }
+            if (aspd < LIM.aspd) { aspd = LIM.aspd; }
             return aspd;
         }
     }
@@ -666,14 +666,14 @@ public class SoldierInfoItem : MonoBehaviour
         {
             if (this.soldier.lv == starLightLv[i] - 1)
             {
-                long temp = (long)((NextLvAtk + SkillAtk + StarAtk) * 0.5f);
+                long temp = (long)((NextLvAtk + SkillAtk + StarAtk) * LIM.starRewardAtkPercent);
                 atkText.text = "(+" + Manager.instace.NumShow(temp.ToString()) + ")";
                 aspdText.text = "(-" + UpStarAspdAdd(temp) + ")";
                 break;
             }
             else if (this.soldier.lv == starLightLv[i])
             {
-                long temp = (long)((NextLvAtk + SkillAtk + StarAtk) * 0.5f);
+                long temp = (long)((NextLvAtk + SkillAtk + StarAtk) * LIM.starRewardAtkPercent);
                 if (isAtk)
                 {
                     // A reward is only written while the slot still holds -1, so a star can be
@@ -851,7 +851,7 @@ public class SoldierInfoItem : MonoBehaviour
         //暴击
         if (UnityEngine.Random.Range(0, 100) < TotalCritProb)
         {
-            atk = atk * 2;
+            atk = atk * LIM.crit;
         }
         Manager.instace.boss.Damaged(atk, soldier.race);
         allSkill.AttackingCall();

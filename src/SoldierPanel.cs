@@ -280,13 +280,13 @@ public class SoldierPanel : MonoBehaviour
         // Gold price grows by level. Races below 6 use 1.0835 per level and races from 6 up use
         // 1.063. For example, a base of 100 at lv 10 gives 100 × 1.0835^10 ≈ 223. The cast to long
         // truncates.
-        upLvGold = (long)(soldierInfoItem.baseValue.upLvGoldBaseValue * Mathf.Pow((int)soldierInfoItem.soldier.race>=6?1.063f:1.0835f, soldierInfoItem.soldier.lv));
+        upLvGold = (long)(soldierInfoItem.baseValue.upLvGoldBaseValue * Mathf.Pow((int)soldierInfoItem.soldier.race>=6?LIM.upLvCrystal:LIM.upLvGold, soldierInfoItem.soldier.lv));
         // Attack and speed share one price, since both depend only on soldier.lv.
         atkPriceText.text = aspdPriceText.text = Manager.instace.NumShow(upLvGold.ToString());
 
         // The crystal price uses the opposite growth rates from the gold price. A base value of 0
         // gives 0, which hides the crystal cost texts below.
-        upLvCrystal = (long)( soldierInfoItem.baseValue.upLvCrystalBaseValue * Mathf.Pow((int)soldierInfoItem.soldier.race >= 6?1.0835f:1.063f, soldierInfoItem.soldier.lv));
+        upLvCrystal = (long)( soldierInfoItem.baseValue.upLvCrystalBaseValue * Mathf.Pow((int)soldierInfoItem.soldier.race >= 6?LIM.upLvGold:LIM.upLvCrystal, soldierInfoItem.soldier.lv));
         atkCrystalText.text = aspdCrystalText.text = Manager.instace.NumShow( upLvCrystal.ToString());
        
 
@@ -302,7 +302,7 @@ public class SoldierPanel : MonoBehaviour
         else
         {
             // The speed upgrade is disabled once speed is 0.2 or less.
-            if (soldierInfoItem.Aspd<=0.2f)
+            if (soldierInfoItem.Aspd<=LIM.aspd)
             {
                 aspdUpBtn.interactable = false;
             }

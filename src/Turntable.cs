@@ -127,22 +127,22 @@ public class Turntable : MonoBehaviour
         }
         else if (rewardBg.eulerAngles.z >= 90 && rewardBg.eulerAngles.z < 150)
         {
-            gameReward.buff.SetBuffInfo(1, 60, buff[1].position);
+            gameReward.buff.SetBuffInfo(1, GameReward.buffTime, buff[1].position);
         }
         else if (rewardBg.eulerAngles.z >= 150 && rewardBg.eulerAngles.z < 210)
         {
-            gameReward.buff.SetBuffInfo(2, 60, buff[2].position);
+            gameReward.buff.SetBuffInfo(2, GameReward.buffTime, buff[2].position);
         }
         else if (rewardBg.eulerAngles.z >= 210 && rewardBg.eulerAngles.z < 270)
         {
         }
         else if (rewardBg.eulerAngles.z >= 270 && rewardBg.eulerAngles.z < 330)
         {
-            gameReward.buff.SetBuffInfo(3, 60, buff[3].position);
+            gameReward.buff.SetBuffInfo(3, GameReward.buffTime, buff[3].position);
         }
         else
         {
-            gameReward.buff.SetBuffInfo(0, 60, buff[0].position);
+            gameReward.buff.SetBuffInfo(0, GameReward.buffTime, buff[0].position);
         }
         StartCoroutine(ShowCloseBtn());
     }

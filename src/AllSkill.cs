@@ -1388,8 +1388,8 @@ public class AllSkill : MonoBehaviour
         float time = 60f;
         float keepTime = 20f;
         yield return new WaitForSeconds(time);
-        long result = (long)soldierInfoItem.PanelAtk * 2;
-        soldierInfoItem.SkillTempAtk += (long)soldierInfoItem.PanelAtk * 2;
+        long result = soldierInfoItem.PanelAtk * 2;
+        soldierInfoItem.SkillTempAtk += result;
         StartCoroutine(CancelTitan(keepTime, result));
         soldierInfoItem.ShowSkillResult(Manager.instace.skillDes[skillID].skillName, result);
     }

@@ -160,7 +160,7 @@ public class Boss : MonoBehaviour
         }
         else
         {
-            Hp = Hp - (long)atkValue;
+            Hp = Hp - atkValue;
         }
     }
     /// <summary>
@@ -180,7 +180,7 @@ public class Boss : MonoBehaviour
             }
             if (race == resistanceRace[j])
             {
-                return (sbyte)j;
+                return j;
             }
         }
         return -1;

@@ -19,7 +19,7 @@ public class LogoUI : MonoBehaviour
     /// Fixed at nine slots, so img_ShakeArr needs at least nine images for ChangeScene's indices 0
     /// to 8.
     /// </summary>
-    private DG.Tweening.Tweener[] tweenerArr = new DG.Tweening.Tweener[9];
+    private Tweener[] tweenerArr = new Tweener[9];
     float time = 0;
 
     private void Start()

@@ -225,7 +225,7 @@ public class Manager : MonoBehaviour
     }
     public void Summon()
     {
-        GameObject buffBoss_ins = Instantiate(buffBoss, boss.transform) as GameObject;
+        GameObject buffBoss_ins = Instantiate(buffBoss, boss.transform);
         // Picks one of the six buff types, 0 to 5, because the upper bound is exclusive.
         buffBoss_ins.GetComponent<BuffBoss>().SetInfo((BuffBoss.Type)UnityEngine.Random.Range(0, 6), false);
     }

@@ -56,7 +56,6 @@ public class Share : MonoBehaviour
         AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
         AndroidJavaObject intentObject = new AndroidJavaObject("android.content.Intent");
         intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND"));//设置分享行为
-        AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
         intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), "血量99999999•••的Boss等你来屠！https://www.taptap.com/app/APP_ID");  //设置分享内容
         intentObject.Call<AndroidJavaObject>("setType", "image/*");   //设置分享内容的类型
         intentObject.Call<AndroidJavaObject>("putExtra", "android.intent.extra.STREAM", uri);//设置分享图片

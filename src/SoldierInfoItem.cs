@@ -125,9 +125,6 @@ public class SoldierInfoItem : MonoBehaviour
     private float a0;
     private float a1;
     private float a2;
-    private float c0;
-    private float c1;
-    private float c2;
 
     /// <summary>
     /// 当前等级攻击
@@ -531,8 +528,8 @@ public class SoldierInfoItem : MonoBehaviour
     private void SetAtkBands()
     {
         a0 = baseValue.baseAtk;
-        a1 = (float)(a0 * baseValue.atkDecay_1);
-        a2 = (float)(a0 * baseValue.atkDecay_2);
+        a1 = a0 * baseValue.atkDecay_1;
+        a2 = a0 * baseValue.atkDecay_2;
         b0[0] = 0;
         // Each offset depends on the one before it, so this order must be kept.
         b1[0] = (a0 * 10 + b0[0] - a1 * 10);

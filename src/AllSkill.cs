@@ -653,8 +653,8 @@ public class AllSkill : MonoBehaviour
         yield return new WaitForSeconds(time);
 
         // The upper bound is exclusive, so this gives 2 to 5 extra attacks.
-        int hint = UnityEngine.Random.Range(2, 6);
-        for (sbyte i = 0; i < hint; i++)
+        int hits = UnityEngine.Random.Range(2, 6);
+        for (sbyte i = 0; i < hits; i++)
         {
             soldierInfoItem.Attacking(soldierInfoItem.TotalAtk);
         }
@@ -892,17 +892,17 @@ public class AllSkill : MonoBehaviour
         if (!soldierInfoItem.skillIDList.Contains(skillID))
             return;
 
-        float a = 20f;
-        float b = 10f;
+        float doubleChance = 20f;
+        float fiveTimesChance = 10f;
         // The roll 0–99 is split into bands: 0–19 hits for 2× TotalAtk (20%), 20–29 hits for 5×
         // (10%), and the rest do nothing.
-        float prob = UnityEngine.Random.Range(0, 100);
+        float roll = UnityEngine.Random.Range(0, 100);
         long damage = 0;
-        if (prob < a)
+        if (roll < doubleChance)
         {
             damage = soldierInfoItem.TotalAtk * 2;
         }
-        else if (prob < (a + b))
+        else if (roll < (doubleChance + fiveTimesChance))
         {
             damage = soldierInfoItem.TotalAtk * 5;
         }
@@ -1145,9 +1145,9 @@ public class AllSkill : MonoBehaviour
 
         int time = 25;
         yield return new WaitForSeconds(time);
-        int _time = soldierInfoItem.soldier.lv * 5;
-        Manager.instace.crystalPanel._Time += _time;
-        soldierInfoItem.ShowSkillResult(Manager.instace.skillDes[skillID].skillName, _time);
+        int timeCrystal = soldierInfoItem.soldier.lv * 5;
+        Manager.instace.crystalPanel._Time += timeCrystal;
+        soldierInfoItem.ShowSkillResult(Manager.instace.skillDes[skillID].skillName, timeCrystal);
 
         CurtainOfNightRun = false;
 
@@ -1187,8 +1187,8 @@ public class AllSkill : MonoBehaviour
         sbyte prob = 30;
         if (UnityEngine.Random.Range(0, 100) > prob) return;
 
-        sbyte hint = 5;
-        for (sbyte i = 0; i < hint; i++)
+        sbyte hits = 5;
+        for (sbyte i = 0; i < hits; i++)
         {
             Manager.instace.boss.Damaged(soldierInfoItem.TotalAtk, soldierInfoItem.soldier.race);
         }
@@ -1526,9 +1526,9 @@ public class AllSkill : MonoBehaviour
 
         // Permanent attack on each speed upgrade. For example, atkLv 5, aspdLv 4 and lv 10 give
         // 20,000.
-        long damage = soldierInfoItem.soldier.atkLv * soldierInfoItem.soldier.aspdLv * soldierInfoItem.soldier.lv * 100;
-        soldierInfoItem.SkillAtk += damage;
-        soldierInfoItem.ShowSkillResult(Manager.instace.skillDes[skillID].skillName, damage);
+        long addAtk = soldierInfoItem.soldier.atkLv * soldierInfoItem.soldier.aspdLv * soldierInfoItem.soldier.lv * 100;
+        soldierInfoItem.SkillAtk += addAtk;
+        soldierInfoItem.ShowSkillResult(Manager.instace.skillDes[skillID].skillName, addAtk);
     }
 
     // 审判
@@ -1668,12 +1668,12 @@ public class AllSkill : MonoBehaviour
         float prob = 1f;
         if (UnityEngine.Random.Range(0, 100) > prob) return;
 
-        float damage = 0.01f;
+        float hpPercent = 0.01f;
         // Takes 1% of the boss's current Hp, so each hit is smaller as Hp drops. The prob 1 check
         // with ">" passes rolls 0 and 1, which is 2%.
-        int totalAtk = (int)(Manager.instace.boss.Hp * damage);
-        Manager.instace.boss.Hp -= totalAtk;
-        soldierInfoItem.ShowSkillResult(Manager.instace.skillDes[skillID].skillName, totalAtk);
+        int damage = (int)(Manager.instace.boss.Hp * hpPercent);
+        Manager.instace.boss.Hp -= damage;
+        soldierInfoItem.ShowSkillResult(Manager.instace.skillDes[skillID].skillName, damage);
     }
 
     // 虔诚信徒

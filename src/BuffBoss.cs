@@ -171,12 +171,12 @@ public class BuffBoss : MonoBehaviour
                     clone.transform.localScale = Vector2.zero;//设置分身初始缩放xy为0
                     clone.transform.DOScale(1, 0.2f);//设置时长0.2秒的缩放
                     clone.GetComponent<RectTransform>().DOAnchorPos(parentPos - posArray[k], 0.3f);//设置当前下标的移动
-                    BuffBoss bb = clone.GetComponent<BuffBoss>();//调出脚本
-                    bb.SetInfo(Type.Cloned, true);//设置类型
+                    BuffBoss cloneBoss = clone.GetComponent<BuffBoss>();//调出脚本
+                    cloneBoss.SetInfo(Type.Cloned, true);//设置类型
                     cloneList.Add(clone);//添加到本体的列表中
                     // The clone's parent is overwritten here after SetInfo, replacing the value
                     // copied from the original.
-                    bb.parent = gameObject;//设置父节点
+                    cloneBoss.parent = gameObject;//设置父节点
                 }
             }
             else

@@ -847,44 +847,44 @@ public class CrystalPanel : MonoBehaviour
 
         // The value stays 1 only if no button matched. Otherwise it becomes the new level of the
         // selected gem.
-        int upTemp = 1;
+        int newLv = 1;
         if(curSelectedBtn == powerBtn)
         {
-            upTemp = ++Power_lv;
+            newLv = ++Power_lv;
             outputText.text = Manager.instace.baseLanguage[19].Replace("[time]", powerTime.ToString()).Replace("[count]", PowerProduceRate.ToString());
         }
         else if(curSelectedBtn == spiritBtn)
         {
-            upTemp = ++Spirit_lv;
+            newLv = ++Spirit_lv;
             outputText.text = Manager.instace.baseLanguage[19].Replace("[time]", spiritTime.ToString()).Replace("[count]", SpiritProduceRate.ToString());
         }
         else if (curSelectedBtn == realityBtn)
         {
-            upTemp = ++Reality_lv;
+            newLv = ++Reality_lv;
             outputText.text = Manager.instace.baseLanguage[19].Replace("[time]", realityTime.ToString()).Replace("[count]", RealityProduceRate.ToString());
         }
         else if (curSelectedBtn == soulBtn)
         {
-            upTemp = ++Soul_lv;
+            newLv = ++Soul_lv;
             outputText.text = Manager.instace.baseLanguage[19].Replace("[time]", soulTime.ToString()).Replace("[count]", SoulProduceRate.ToString());
         }
         else if (curSelectedBtn == timeBtn)
         {
-            upTemp = ++Time_lv;
+            newLv = ++Time_lv;
             outputText.text = Manager.instace.baseLanguage[19].Replace("[time]", timeTime.ToString()).Replace("[count]", TimeProduceRate.ToString());
         }
         else if (curSelectedBtn == spaceBtn)
         {
-            upTemp = ++Space_lv;
+            newLv = ++Space_lv;
             outputText.text = Manager.instace.baseLanguage[19].Replace("[time]", spaceTime.ToString()).Replace("[count]", SpaceProduceRate.ToString());
         }
         // The first upgrade takes a gem from level 0 to 1, so the button label switches from the
         // unlock text to the upgrade text.
-        if (upTemp == 1)
+        if (newLv == 1)
         { 
             upBtnText.text = Manager.instace.baseLanguage[18];
         }
-        lvText.text = "Lv." + upTemp.ToString();
+        lvText.text = "Lv." + newLv.ToString();
         // The cost is recomputed from the new level so that the next click uses the new price.
         UpdateShowExpend();
     }

@@ -12,7 +12,7 @@ public class GameReward : MonoBehaviour
     Text confirmText;
     Button confirmBtn;
     public Rain rain;
-    private const int rewardTime = 10;
+    private const int rewardMultiple = 10;
     public Sprite[] sprites;
 
     public const int gemReward = 10;
@@ -65,11 +65,11 @@ public class GameReward : MonoBehaviour
     {
         if (produceRate == 0)
         {
-            return rewardTime;
+            return rewardMultiple;
         }
         else
         {
-            return (long)produceRate * rewardTime;
+            return (long)produceRate * rewardMultiple;
         }
     }
 

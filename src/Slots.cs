@@ -13,7 +13,7 @@ public class Slots : MonoBehaviour
     /// Number of loops each reel runs before it stops. Middle runs 3 more than left and right 2
     /// more than middle, so the reels stop from left to right.
     /// </summary>
-    int leftMoveRate, middleMoveRate, rightMoveRate, left_up_MoveRate, middle_up_MoveRate, right_up_MoveRate;
+    int leftLoops, middleLoops, rightLoops, left_up_Loops, middle_up_Loops, right_up_Loops;
     Image stick;
     Vector2[] originalPos = new Vector2[6];
     Sprite[] stickSprites = new Sprite[5];
@@ -98,10 +98,10 @@ public class Slots : MonoBehaviour
     void OnEnable()
     {
         // 计数器
-        leftMoveRate = left_up_MoveRate = Random.Range(4, 7);
+        leftLoops = left_up_Loops = Random.Range(4, 7);
         // Example: left 5 gives middle 8 and right 10.
-        middleMoveRate = middle_up_MoveRate = leftMoveRate + 3;
-        rightMoveRate = right_up_MoveRate = middleMoveRate + 2;
+        middleLoops = middle_up_Loops = leftLoops + 3;
+        rightLoops = right_up_Loops = middleLoops + 2;
 
         rewardCount = 0;
         rewardIndex = -1;
@@ -130,19 +130,19 @@ public class Slots : MonoBehaviour
             {
                 if (image == left)
                 {
-                    leftMoveRate--;
+                    leftLoops--;
                     // Below zero the reel stops where it is, after sliding down.
-                    if (leftMoveRate < 0) return;
+                    if (leftLoops < 0) return;
                 }
                 else if (image == middle)
                 {
-                    middleMoveRate--;
-                    if (middleMoveRate < 0) return;
+                    middleLoops--;
+                    if (middleLoops < 0) return;
                 }
                 else if (image == right)
                 {
-                    rightMoveRate--;
-                    if (rightMoveRate < 0) return;
+                    rightLoops--;
+                    if (rightLoops < 0) return;
                 }
                 image.sprite = gameReward.sprites[Random.Range(0, 8)];
                 image.SetNativeSize();
@@ -162,18 +162,18 @@ public class Slots : MonoBehaviour
             {
                 if (image == left_up)
                 {
-                    left_up_MoveRate--;
-                    if (left_up_MoveRate < 0) return;
+                    left_up_Loops--;
+                    if (left_up_Loops < 0) return;
                 }
                 else if (image == middle_up)
                 {
-                    middle_up_MoveRate--;
-                    if (middle_up_MoveRate < 0) return;
+                    middle_up_Loops--;
+                    if (middle_up_Loops < 0) return;
                 }
                 else if (image == right_up)
                 {
-                    right_up_MoveRate--;
-                    if (right_up_MoveRate < 0) return;
+                    right_up_Loops--;
+                    if (right_up_Loops < 0) return;
                 }
                 image.rectTransform.DOAnchorPosY(-dis, time).SetEase(Ease.Linear).onComplete =
                     () =>
@@ -181,14 +181,14 @@ public class Slots : MonoBehaviour
                         // The upper reel shows the result on the pass where its count reaches 0.
                         // It still runs once more and stops on the next pass, when the count goes
                         // below zero.
-                        if (image == left_up && left_up_MoveRate == 0 || image == middle_up && middle_up_MoveRate == 0 || image == right_up && right_up_MoveRate == 0)
+                        if (image == left_up && left_up_Loops == 0 || image == middle_up && middle_up_Loops == 0 || image == right_up && right_up_Loops == 0)
                         {
                             if (rewardIndex >= 0)
                             {
                                 image.sprite = gameReward.sprites[rewardIndex];
                                 image.SetNativeSize();
                                 // Right stops last, so only its stop triggers the payout.
-                                if (right_up_MoveRate == 0) StartCoroutine(RainTween(image.sprite));
+                                if (right_up_Loops == 0) StartCoroutine(RainTween(image.sprite));
                             }
                             else
                             {
@@ -197,7 +197,7 @@ public class Slots : MonoBehaviour
                                     image.sprite = gameReward.sprites[Random.Range(0, 8)];
                                     image.SetNativeSize();
                                 } while (image == right_up && image.sprite == middle_up.sprite);  //强制重新随机最后一个滚轮
-                                if (right_up_MoveRate == 0) StartCoroutine(ShowCloseBtn());
+                                if (right_up_Loops == 0) StartCoroutine(ShowCloseBtn());
                             }
                         }
                         image.rectTransform.anchoredPosition = new Vector2(image.rectTransform.anchoredPosition.x, dis);

@@ -84,12 +84,12 @@ public class Slots : MonoBehaviour
         stick.sprite = stickSprites[index];
         if (index == stickSprites.Length - 1)
         {
-            Move1(left, 120, 0.1f);
-            Move2(left_up, 120, 0.1f);
-            Move1(middle, 120, 0.1f);
-            Move2(middle_up, 120, .1f);
-            Move1(right, 120, 0.1f);
-            Move2(right_up, 120, .1f);
+            MoveLowerReel(left, 120, 0.1f);
+            MoveUpperReel(left_up, 120, 0.1f);
+            MoveLowerReel(middle, 120, 0.1f);
+            MoveUpperReel(middle_up, 120, .1f);
+            MoveLowerReel(right, 120, 0.1f);
+            MoveUpperReel(right_up, 120, .1f);
             yield break;
         }
         StartCoroutine(Stick(++index));
@@ -121,7 +121,7 @@ public class Slots : MonoBehaviour
         isStart = false;
     }
 
-    void Move1(Image image, float dis, float time)
+    void MoveLowerReel(Image image, float dis, float time)
     {
         // The lower reels only scroll for effect; each stops after its count runs out and never
         // shows the result.
@@ -150,12 +150,12 @@ public class Slots : MonoBehaviour
                 image.rectTransform.DOAnchorPosY(0, time).SetEase(Ease.Linear).onComplete =
                     () =>
                     {
-                        Move1(image, dis, time);
+                        MoveLowerReel(image, dis, time);
                     };
             };
     }
 
-    void Move2(Image image, float dis, float time)
+    void MoveUpperReel(Image image, float dis, float time)
     {
         image.rectTransform.DOAnchorPosY(0, time).SetEase(Ease.Linear).onComplete =
             () =>
@@ -201,7 +201,7 @@ public class Slots : MonoBehaviour
                             }
                         }
                         image.rectTransform.anchoredPosition = new Vector2(image.rectTransform.anchoredPosition.x, dis);
-                        Move2(image, dis, time);
+                        MoveUpperReel(image, dis, time);
                     };
             };
     }
